@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SecureStore.Manager.Tests
+{
+	/// <summary>
+	/// Runs the program's forms in a message loop and answers their modal dialogs from a timer.
+	/// </summary>
+	static class Ui
+	{
+		/// <summary>
+		/// A fresh copy of the seed card and an empty ini file for this test (the stand-in reads
+		/// the card again when SECURESTORE_CARD names another file).
+		/// </summary>
+		public static string NewCard(Func<string, string> change = null)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "securestore-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "card.xml"));
+			string card = Path.Combine(dir, "card.xml");
+			File.WriteAllText(card, change == null ? xml : change(xml));
+			Environment.SetEnvironmentVariable("SECURESTORE_CARD", card);
+			Environment.SetEnvironmentVariable("SECURESTORE_INI", Path.Combine(dir, "SecureStore.ini"));
+			return dir;
+		}
+
+		/// <summary>
+		/// Runs the form until the steps are done: each step runs from a timer once the form has
+		/// started (and any dialog a step opened is answered by its handler), then the form closes.
+		/// The first failure is thrown here.
+		/// </summary>
+		public static void Run(Form form, params Action[] steps)
+		{
+			Exception error = null;
+			bool shown = false;
+			DateTime deadline = DateTime.Now.AddSeconds(30);
+			// Subscribed after the form's own handler: set once the start's dialogs are done.
+			form.Shown += (s, e) => shown = true;
+			Queue<Action> queue = new Queue<Action>(steps);
+			Timer timer = new Timer { Interval = 200 };
+			bool busy = false;
+			timer.Tick += (s, e) =>
+			{
+				try
+				{
+					if (DateTime.Now > deadline)
+						throw new TimeoutException("Still open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
+					if (busy || !shown || Application.OpenForms.Count > 1)
+						return;
+					if (queue.Count > 0 && error == null)
+					{
+						busy = true;
+						try
+						{
+							queue.Dequeue()();
+						}
+						finally
+						{
+							busy = false;
+						}
+						deadline = DateTime.Now.AddSeconds(30);
+						return;
+					}
+				}
+				catch (Exception ex)
+				{
+					if (error == null)
+						error = ex;
+				}
+				timer.Stop();
+				foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+					open.Close();
+				form.Close();
+			};
+			timer.Start();
+			Application.Run(form);
+			timer.Dispose();
+			if (error != null)
+				throw new Exception(error.Message, error);
+		}
+
+		/// <summary>
+		/// Answers the next dialog whose class is named so: act gets it once it is open.
+		/// </summary>
+		public static void OnDialog(string className, Action<Form> act)
+		{
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == className && f.Visible);
+				if (dialog == null)
+					return;
+				timer.Stop();
+				timer.Dispose();
+				act(dialog);
+			};
+			timer.Start();
+		}
+
+		/// <summary>
+		/// Answers the next message box with OK; its text goes to the list.
+		/// </summary>
+		public static void OnMessage(List<string> messages)
+		{
+			OnDialog("MessageBoxForm", box =>
+			{
+				messages.Add(Field<string>(box, "msgbox_text"));
+				box.Close();
+			});
+		}
+
+		public static T Field<T>(object o, string name)
+		{
+			for (Type type = o.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (field != null)
+					return (T)field.GetValue(o);
+			}
+			throw new MissingFieldException(o.GetType().Name, name);
+		}
+
+		public static void Call(object o, string method, params object[] args)
+		{
+			o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+		}
+
+		public static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				yield return node;
+				foreach (TreeNode child in Nodes(node.Nodes))
+					yield return child;
+			}
+		}
+	}
+}
