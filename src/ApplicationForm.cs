@@ -844,7 +844,7 @@ namespace SecureStore.Manager
 
 			StringBuilder sb = new StringBuilder();
 			X509Certificate2 cer = new X509Certificate2();
-			cer.Import(Convert.FromBase64String(b64cert));
+			cer = new X509Certificate2(Convert.FromBase64String(b64cert));
 
 			string temp = cer.SubjectName.Decode(X500DistinguishedNameFlags.UseNewLines | X500DistinguishedNameFlags.DoNotUseQuotes);
 			// Each RDN is on its own line because of UseNewLines. Splitting on both CR and LF with
@@ -1002,7 +1002,7 @@ namespace SecureStore.Manager
 			{
 				string b64cert = _card.GetCertificate(data.Hid);
 				X509Certificate2 cer = new X509Certificate2();
-				cer.Import(Convert.FromBase64String(b64cert));
+				cer = new X509Certificate2(Convert.FromBase64String(b64cert));
 				X509Certificate2UI.DisplayCertificate(cer, Handle);
 				cer.Reset();
 			}
@@ -1378,7 +1378,7 @@ namespace SecureStore.Manager
 
 				cer = new X509Certificate2();
 				string b64cert = _card.GetCertificate(data.Hid);
-				cer.Import(Convert.FromBase64String(b64cert));
+				cer = new X509Certificate2(Convert.FromBase64String(b64cert));
 
 				// A personal certificate gets a key provider property so Windows finds its private
 				// key through the card CSP. The container name is the parent tree node's label.
@@ -1644,7 +1644,7 @@ namespace SecureStore.Manager
 					(formPassword.ShowDialog(this) == DialogResult.OK))
 				{
 					// Exportable is required, or ExportParameters(true) below fails.
-					cer.Import(openFileDialog.FileName, formPassword.PasswordText,
+					cer = new X509Certificate2(openFileDialog.FileName, formPassword.PasswordText,
 						X509KeyStorageFlags.Exportable);
 
 					// The cast assumes an RSA key held by the CryptoAPI provider. Any other key

@@ -116,6 +116,18 @@ namespace SecureStore.Manager.Tests
 			});
 		}
 
+		/// <summary>
+		/// Answers the next open or save dialog with the file name given.
+		/// </summary>
+		public static void OnFileDialog(string fileName)
+		{
+			OnDialog("DialogForm", dialog =>
+			{
+				dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+				dialog.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+			});
+		}
+
 		public static T Field<T>(object o, string name)
 		{
 			for (Type type = o.GetType(); type != null; type = type.BaseType)

@@ -2,7 +2,7 @@
 <!-- The card's views: the element whose id is given, or with an empty id the whole card.
      Labels come from /card/texts (Texts.GetXmlByLang). -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
-	<xsl:output method="html" encoding="utf-8"/>
+	<xsl:output method="html" encoding="utf-8" indent="no"/>
 	<xsl:param name="lang" select="'en'"/>
 	<xsl:param name="id" select="''"/>
 	<xsl:param name="export" select="''"/>
@@ -11,7 +11,6 @@
 	<xsl:template match="/">
 		<html lang="{$lang}">
 			<head>
-				<meta http-equiv="Content-Type" content="text/html; charset=utf-8"/>
 				<title><xsl:value-of select="$t/cardInfo"/></title>
 				<style>body { font-family: Tahoma, sans-serif; font-size: 10pt; } th { text-align: left; vertical-align: top; padding-right: 1em; } td { word-break: break-all; }</style>
 			</head>
@@ -21,7 +20,7 @@
 						<xsl:if test="$export != ''">
 							<p>
 								<a href="#" onclick="window.external.ExportXml(); return false;"><xsl:value-of select="$t/exportXml"/></a>
-								<xsl:text> | </xsl:text>
+								<xsl:value-of select="' | '"/>
 								<a href="#" onclick="window.external.ExportHtml(); return false;"><xsl:value-of select="$t/exportHtml"/></a>
 							</p>
 						</xsl:if>
@@ -50,7 +49,7 @@
 				<xsl:choose>
 					<xsl:when test="init = '0'"><xsl:value-of select="$t/notInitialised"/></xsl:when>
 					<xsl:when test="attempt = '0'"><xsl:value-of select="$t/initialised"/>, <xsl:value-of select="$t/blocked"/></xsl:when>
-					<xsl:otherwise><xsl:value-of select="$t/initialised"/>, <xsl:value-of select="attempt"/>&#160;<xsl:value-of select="$t/attempts"/></xsl:otherwise>
+					<xsl:otherwise><xsl:value-of select="$t/initialised"/>, <xsl:value-of select="concat(attempt, ' ', $t/attempts)"/></xsl:otherwise>
 				</xsl:choose>
 			</td>
 		</tr>
@@ -58,7 +57,7 @@
 
 	<xsl:template match="myCertificates|otherCertificates|caCertificates|publicFiles|protectedFiles">
 		<h2><xsl:value-of select="$t/*[name() = name(current())]"/></h2>
-		<xsl:apply-templates select="*[@id]|containers/container"/>
+		<xsl:apply-templates select="*[@id and not(self::containers)]|containers/container"/>
 	</xsl:template>
 
 	<xsl:template match="container">

@@ -1,13 +1,12 @@
 <?xml version="1.0" encoding="utf-8"?>
 <!-- The reader list: each reader's name and status, and the link that takes it (ReadersForm.TakeReader). -->
 <xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
-	<xsl:output method="html" encoding="utf-8"/>
+	<xsl:output method="html" encoding="utf-8" indent="no"/>
 	<xsl:param name="lang" select="'en'"/>
 
 	<xsl:template match="/">
 		<html lang="{$lang}">
 			<head>
-				<meta http-equiv="Content-Type" content="text/html; charset=utf-8"/>
 				<style>body { font-family: Tahoma, sans-serif; font-size: 10pt; } th { text-align: left; padding-right: 1em; }</style>
 			</head>
 			<body>
