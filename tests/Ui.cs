@@ -128,6 +128,24 @@ namespace SecureStore.Manager.Tests
 			});
 		}
 
+		/// <summary>
+		/// Fills the dialog's fields (name, text, name, text, ...) and clicks its OK button.
+		/// </summary>
+		public static void Accept(Form dialog, params string[] fields)
+		{
+			for (int i = 0; i < fields.Length; i += 2)
+				dialog.Controls.Find(fields[i], true)[0].Text = fields[i + 1];
+			((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
+		}
+
+		/// <summary>
+		/// Clicks the main window's toolbar item with that text (as built for the selected node).
+		/// </summary>
+		public static void Click(ApplicationForm form, string text)
+		{
+			Field<ToolStrip>(form, "toolMenu").Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+		}
+
 		public static T Field<T>(object o, string name)
 		{
 			for (Type type = o.GetType(); type != null; type = type.BaseType)
