@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -15,6 +16,47 @@ namespace SecureStore.Manager.Tests
 	/// </summary>
 	static class Ui
 	{
+		static Ui()
+		{
+			// The stand-ins of the Windows programs that the program starts, as the README's start has them.
+			string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin"));
+			Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+		}
+
+		/// <summary>
+		/// The base64 DER of a certificate of the seed card, by its label.
+		/// </summary>
+		public static string SeedCertificate(string label)
+		{
+			XmlDocument card = new XmlDocument();
+			card.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "card.xml"));
+			return card.SelectSingleNode("//*[metaCertificate][label='" + label + "']/secret").InnerText;
+		}
+
+		/// <summary>
+		/// The command lines of the running programs started from stubs/bin with that name; kills them.
+		/// </summary>
+		public static List<string> Started(string program)
+		{
+			List<string> found = new List<string>();
+			foreach (string dir in Directory.GetDirectories("/proc"))
+			{
+				try
+				{
+					string cmd = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ').Trim();
+					if (cmd.Contains("stubs/bin/" + program))
+					{
+						found.Add(cmd.Substring(cmd.IndexOf(program)));
+						System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill();
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
+			return found;
+		}
+
 		/// <summary>
 		/// A fresh copy of the seed card and an empty ini file for this test (the stand-in reads
 		/// the card again when SECURESTORE_CARD names another file).

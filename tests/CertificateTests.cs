@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography.X509Certificates;
+using System.Windows.Forms;
+using Xunit;
+
+namespace SecureStore.Manager.Tests
+{
+	/// <summary>
+	/// The certificate jobs of the menus and toolbar, on the stand-in card.
+	/// </summary>
+	public class CertificateTests
+	{
+		static TreeNode Select(ApplicationForm form, string text, int index = 0)
+		{
+			TreeView tree = Ui.Field<TreeView>(form, "tree");
+			tree.SelectedNode = Ui.Nodes(tree.Nodes).Where(n => n.Text == text).ElementAt(index);
+			return tree.SelectedNode;
+		}
+
+		static string DerFile(string dir, string label)
+		{
+			string file = Path.Combine(dir, label.Replace(' ', '_') + ".der");
+			File.WriteAllBytes(file, Convert.FromBase64String(Ui.SeedCertificate(label)));
+			return file;
+		}
+
+		[Fact]
+		public void CreateRequestStartsTheBrowserUnlessSimpleRequestIsSet()
+		{
+			string dir = Ui.NewCard();
+			ApplicationForm form = new ApplicationForm();
+			Ui.Run(form, () =>
+			{
+				Select(form, "My certificates");
+				Ui.Click(form, "Create certificate request");
+				System.Threading.Thread.Sleep(500);
+				Assert.Equal(new[] { "iexplore.exe https://www.ca-provider.example/Secure-Store-request" }, Ui.Started("iexplore.exe"));
+				File.WriteAllText(Path.Combine(dir, "SecureStore.ini"), "SimpleRequest=1\n");
+				Ui.Click(form, "Create certificate request");
+				System.Threading.Thread.Sleep(500);
+				Assert.Empty(Ui.Started("iexplore.exe"));
+			});
+		}
+
+		[Fact]
+		public void ImportAddsMyOtherAndCaCertificatesToTheTree()
+		{
+			string dir = Ui.NewCard();
+			ApplicationForm form = new ApplicationForm();
+			Ui.Run(form, () =>
+			{
+				Select(form, "My certificates");
+				Ui.OnFileDialog(DerFile(dir, "Jan Novak"));
+				Ui.Click(form, "Import my certificate");
+				Assert.Equal(2, Select(form, "Signing 2026").Nodes.Cast<TreeNode>().Count(n => n.Text == "Jan Novak"));
+				Select(form, "Other certificates");
+				Ui.OnFileDialog(DerFile(dir, "Example Root CA"));
+				Ui.Click(form, "Import other certificate");
+				Assert.Equal(new[] { "Petr Svoboda", "Example Root CA" }, Select(form, "Other certificates").Nodes.Cast<TreeNode>().Select(n => n.Text));
+				Select(form, "CA certificates");
+				Ui.OnFileDialog(DerFile(dir, "Example Root CA"));
+				Ui.Click(form, "Import CA certificate");
+				Assert.Equal(2, Select(form, "CA certificates").Nodes.Count);
+			});
+		}
+
+		[Fact]
+		public void ImportRefusesACertificateWithoutKeyAndACaCertificateThatIsNone()
+		{
+			string dir = Ui.NewCard();
+			ApplicationForm form = new ApplicationForm();
+			List<string> messages = new List<string>();
+			Ui.Run(form, () =>
+			{
+				Select(form, "My certificates");
+				Ui.OnFileDialog(DerFile(dir, "Petr Svoboda"));
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Import my certificate");
+				Select(form, "CA certificates");
+				Ui.OnFileDialog(DerFile(dir, "Petr Svoboda"));
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Import CA certificate");
+				Assert.Equal(new[] { Texts.UnauthorisedMyCertificate, Texts.UnauthorisedCaCertificate }, messages);
+				Assert.Single(Select(form, "CA certificates").Nodes);
+			});
+		}
+
+		[Fact]
+		public void RegisterPutsCertificatesIntoTheUsersStores()
+		{
+			Ui.NewCard();
+			ApplicationForm form = new ApplicationForm();
+			List<string> messages = new List<string>();
+			X509Certificate2 mine = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Jan Novak (encryption)")));
+			X509Certificate2 other = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Petr Svoboda")));
+			X509Certificate2 root = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Example Root CA")));
+			Ui.Run(form, () =>
+			{
+				Select(form, "Petr Svoboda");
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Register certificate");
+				Select(form, "My certificates");
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Register my certificates");
+				Select(form, "CA certificates");
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Register CA certificates");
+				Assert.Equal(new[] { Texts.RegistrationOK, Texts.RegistrationOK, Texts.RegistrationOK }, messages);
+			});
+			foreach (var expected in new[] { Tuple.Create(StoreName.My, mine), Tuple.Create(StoreName.AddressBook, other), Tuple.Create(StoreName.Root, root) })
+			{
+				X509Store store = new X509Store(expected.Item1, StoreLocation.CurrentUser);
+				store.Open(OpenFlags.ReadWrite);
+				Assert.Contains(store.Certificates.Cast<X509Certificate2>(), c => c.Thumbprint == expected.Item2.Thumbprint);
+				store.Remove(expected.Item2);
+				store.Close();
+			}
+		}
+
+		[Fact]
+		public void ViewCertificateEndsInTheErrorMessageUnderMono()
+		{
+			Ui.NewCard();
+			ApplicationForm form = new ApplicationForm();
+			List<string> messages = new List<string>();
+			Ui.Run(form, () =>
+			{
+				Select(form, "Example Root CA");
+				Ui.OnMessage(messages);
+				Ui.Click(form, "View certificate");
+				Assert.Single(messages);
+			});
+		}
+
+		[Fact]
+		public void ExportCertificateWritesTheCardsBytes()
+		{
+			string dir = Ui.NewCard();
+			string file = Path.Combine(dir, "cert.der");
+			ApplicationForm form = new ApplicationForm();
+			Ui.Run(form, () =>
+			{
+				Select(form, "Petr Svoboda");
+				Ui.OnFileDialog(file);
+				Ui.Click(form, "Export certificate");
+				Assert.Equal(Convert.FromBase64String(Ui.SeedCertificate("Petr Svoboda")), File.ReadAllBytes(file));
+			});
+		}
+
+		[Fact]
+		public void DeleteCertificateRemovesItFromCardAndTree()
+		{
+			Ui.NewCard();
+			ApplicationForm form = new ApplicationForm();
+			Ui.Run(form, () =>
+			{
+				Select(form, "Petr Svoboda");
+				Ui.Click(form, "Delete certificate");
+				Assert.Empty(Select(form, "Other certificates").Nodes);
+				Ui.Call(form, "RefreshCard");
+				Assert.Empty(Select(form, "Other certificates").Nodes);
+			});
+		}
+	}
+}
