@@ -36,7 +36,6 @@ namespace SecureStore.Manager.Tests
 			{
 				Select(form, "My certificates");
 				Ui.Click(form, "Create certificate request");
-				System.Threading.Thread.Sleep(500);
 				Assert.Equal(new[] { "iexplore.exe https://www.ca-provider.example/Secure-Store-request" }, Ui.Started("iexplore.exe"));
 				File.WriteAllText(Path.Combine(dir, "SecureStore.ini"), "SimpleRequest=1\n");
 				Ui.Click(form, "Create certificate request");

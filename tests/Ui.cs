@@ -34,17 +34,19 @@ namespace SecureStore.Manager.Tests
 		}
 
 		/// <summary>
-		/// The command lines of the running programs started from stubs/bin with that name; kills them.
+		/// The command lines of the running programs started from stubs/bin with that name (waiting a
+		/// while for one); kills them.
 		/// </summary>
 		public static List<string> Started(string program)
 		{
 			List<string> found = new List<string>();
+			for (int i = 0; i < 20 && found.Count == 0; i++, System.Threading.Thread.Sleep(100))
 			foreach (string dir in Directory.GetDirectories("/proc"))
 			{
 				try
 				{
 					string cmd = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ').Trim();
-					if (cmd.Contains("stubs/bin/" + program))
+					if (cmd.StartsWith("/bin/sh ") && cmd.Contains("stubs/bin/" + program))
 					{
 						found.Add(cmd.Substring(cmd.IndexOf(program)));
 						System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill();
@@ -124,9 +126,14 @@ namespace SecureStore.Manager.Tests
 			timer.Start();
 			Application.Run(form);
 			timer.Dispose();
+			// Handlers whose dialog never came do not answer another test's.
+			pending.ForEach(t => t.Stop());
+			pending.Clear();
 			if (error != null)
 				throw new Exception(error.Message, error);
 		}
+
+		static List<Timer> pending = new List<Timer>();
 
 		/// <summary>
 		/// Answers the next dialog whose class is named so: act gets it once it is open.
@@ -134,13 +141,14 @@ namespace SecureStore.Manager.Tests
 		public static void OnDialog(string className, Action<Form> act)
 		{
 			Timer timer = new Timer { Interval = 100 };
+			pending.Add(timer);
 			timer.Tick += (s, e) =>
 			{
 				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == className && f.Visible);
 				if (dialog == null)
 					return;
 				timer.Stop();
-				timer.Dispose();
+				pending.Remove(timer);
 				act(dialog);
 			};
 			timer.Start();
