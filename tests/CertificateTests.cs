@@ -13,13 +13,6 @@ namespace SecureStore.Manager.Tests
 	/// </summary>
 	public class CertificateTests
 	{
-		static TreeNode Select(ApplicationForm form, string text, int index = 0)
-		{
-			TreeView tree = Ui.Field<TreeView>(form, "tree");
-			tree.SelectedNode = Ui.Nodes(tree.Nodes).Where(n => n.Text == text).ElementAt(index);
-			return tree.SelectedNode;
-		}
-
 		static string DerFile(string dir, string label)
 		{
 			string file = Path.Combine(dir, label.Replace(' ', '_') + ".der");
@@ -34,7 +27,7 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.Click(form, "Create certificate request");
 				Assert.Equal(new[] { "iexplore.exe https://www.ca-provider.example/Secure-Store-request" }, Ui.Started("iexplore.exe"));
 				File.WriteAllText(Path.Combine(dir, "SecureStore.ini"), "SimpleRequest=1\n");
@@ -51,18 +44,18 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.OnFileDialog(DerFile(dir, "Jan Novak"));
 				Ui.Click(form, "Import my certificate");
-				Assert.Equal(2, Select(form, "Signing 2026").Nodes.Cast<TreeNode>().Count(n => n.Text == "Jan Novak"));
-				Select(form, "Other certificates");
+				Assert.Equal(2, Ui.Select(form, "Signing 2026").Nodes.Cast<TreeNode>().Count(n => n.Text == "Jan Novak"));
+				Ui.Select(form, "Other certificates");
 				Ui.OnFileDialog(DerFile(dir, "Example Root CA"));
 				Ui.Click(form, "Import other certificate");
-				Assert.Equal(new[] { "Petr Svoboda", "Example Root CA" }, Select(form, "Other certificates").Nodes.Cast<TreeNode>().Select(n => n.Text));
-				Select(form, "CA certificates");
+				Assert.Equal(new[] { "Petr Svoboda", "Example Root CA" }, Ui.Select(form, "Other certificates").Nodes.Cast<TreeNode>().Select(n => n.Text));
+				Ui.Select(form, "CA certificates");
 				Ui.OnFileDialog(DerFile(dir, "Example Root CA"));
 				Ui.Click(form, "Import CA certificate");
-				Assert.Equal(2, Select(form, "CA certificates").Nodes.Count);
+				Assert.Equal(2, Ui.Select(form, "CA certificates").Nodes.Count);
 			});
 		}
 
@@ -74,16 +67,16 @@ namespace SecureStore.Manager.Tests
 			List<string> messages = new List<string>();
 			Ui.Run(form, () =>
 			{
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.OnFileDialog(DerFile(dir, "Petr Svoboda"));
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Import my certificate");
-				Select(form, "CA certificates");
+				Ui.Select(form, "CA certificates");
 				Ui.OnFileDialog(DerFile(dir, "Petr Svoboda"));
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Import CA certificate");
 				Assert.Equal(new[] { Texts.UnauthorisedMyCertificate, Texts.UnauthorisedCaCertificate }, messages);
-				Assert.Single(Select(form, "CA certificates").Nodes);
+				Assert.Single(Ui.Select(form, "CA certificates").Nodes);
 			});
 		}
 
@@ -98,13 +91,13 @@ namespace SecureStore.Manager.Tests
 			X509Certificate2 root = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Example Root CA")));
 			Ui.Run(form, () =>
 			{
-				Select(form, "Petr Svoboda");
+				Ui.Select(form, "Petr Svoboda");
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Register certificate");
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Register my certificates");
-				Select(form, "CA certificates");
+				Ui.Select(form, "CA certificates");
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Register CA certificates");
 				Assert.Equal(new[] { Texts.RegistrationOK, Texts.RegistrationOK, Texts.RegistrationOK }, messages);
@@ -127,7 +120,7 @@ namespace SecureStore.Manager.Tests
 			List<string> messages = new List<string>();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Example Root CA");
+				Ui.Select(form, "Example Root CA");
 				Ui.OnMessage(messages);
 				Ui.Click(form, "View certificate");
 				Assert.Single(messages);
@@ -142,7 +135,7 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Petr Svoboda");
+				Ui.Select(form, "Petr Svoboda");
 				Ui.OnFileDialog(file);
 				Ui.Click(form, "Export certificate");
 				Assert.Equal(Convert.FromBase64String(Ui.SeedCertificate("Petr Svoboda")), File.ReadAllBytes(file));
@@ -156,11 +149,11 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Petr Svoboda");
+				Ui.Select(form, "Petr Svoboda");
 				Ui.Click(form, "Delete certificate");
-				Assert.Empty(Select(form, "Other certificates").Nodes);
+				Assert.Empty(Ui.Select(form, "Other certificates").Nodes);
 				Ui.Call(form, "RefreshCard");
-				Assert.Empty(Select(form, "Other certificates").Nodes);
+				Assert.Empty(Ui.Select(form, "Other certificates").Nodes);
 			});
 		}
 	}

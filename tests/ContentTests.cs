@@ -14,23 +14,6 @@ namespace SecureStore.Manager.Tests
 	{
 		const string StorePinSet = "<storePin><init>1</init><attempt>3</attempt><secret>1111</secret>";
 
-		static TreeNode Select(ApplicationForm form, string text)
-		{
-			TreeView tree = Ui.Field<TreeView>(form, "tree");
-			tree.SelectedNode = Ui.Nodes(tree.Nodes).First(n => n.Text == text);
-			return tree.SelectedNode;
-		}
-
-		static string[] Children(ApplicationForm form, string text)
-		{
-			return Ui.Nodes(Ui.Field<TreeView>(form, "tree").Nodes).First(n => n.Text == text).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
-		}
-
-		static string View(ApplicationForm form)
-		{
-			return form.TransformCard(((MyNodeData)Ui.Field<TreeView>(form, "tree").SelectedNode.Tag).Id);
-		}
-
 		static string Data(string name)
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
@@ -45,16 +28,16 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Public files");
+				Ui.Select(form, "Public files");
 				Ui.OnFileDialog(file);
 				Ui.Click(form, "Import public file");
-				Assert.Equal(new[] { "readme.txt", "hello.txt" }, Children(form, "Public files"));
-				Select(form, "Protected files");
+				Assert.Equal(new[] { "readme.txt", "hello.txt" }, Ui.Children(form, "Public files"));
+				Ui.Select(form, "Protected files");
 				Ui.OnFileDialog(file);
 				Ui.Click(form, "Import protected file");
-				Assert.Equal(new[] { "notes.txt", "hello.txt" }, Children(form, "Protected files"));
-				Ui.Field<TreeView>(form, "tree").SelectedNode = Select(form, "Protected files").Nodes[1];
-				Assert.Contains("Hello&nbsp;card", View(form));
+				Assert.Equal(new[] { "notes.txt", "hello.txt" }, Ui.Children(form, "Protected files"));
+				Ui.Field<TreeView>(form, "tree").SelectedNode = Ui.Select(form, "Protected files").Nodes[1];
+				Assert.Contains("Hello&nbsp;card", Ui.View(form));
 			});
 		}
 
@@ -65,11 +48,11 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "readme.txt");
+				Ui.Select(form, "readme.txt");
 				Ui.OnFileDialog(Path.Combine(dir, "readme.txt"));
 				Ui.Click(form, "Export file");
 				Assert.Equal("SecureStore public file\r\nLine two:  two spaces.\r\n", File.ReadAllText(Path.Combine(dir, "readme.txt")));
-				Select(form, "Request 2026");
+				Ui.Select(form, "Request 2026");
 				Ui.OnFileDialog(Path.Combine(dir, "req.pem"));
 				Ui.Click(form, "Export request");
 				Assert.StartsWith("-----BEGIN CERTIFICATE REQUEST-----", File.ReadAllText(Path.Combine(dir, "req.pem")));
@@ -83,23 +66,23 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "readme.txt");
+				Ui.Select(form, "readme.txt");
 				Ui.Click(form, "Delete file");
 				Assert.Equal("Public files", Ui.Field<TreeView>(form, "tree").SelectedNode.Text);
-				Assert.Empty(Children(form, "Public files"));
-				Select(form, "Request 2026");
+				Assert.Empty(Ui.Children(form, "Public files"));
+				Ui.Select(form, "Request 2026");
 				Ui.Click(form, "Delete request");
 				Assert.Equal("Signing 2026", Ui.Field<TreeView>(form, "tree").SelectedNode.Text);
 				Ui.Call(form, "RefreshCard");
-				Assert.Empty(Children(form, "Public files"));
-				Assert.DoesNotContain("Request 2026", Children(form, "Signing 2026"));
+				Assert.Empty(Ui.Children(form, "Public files"));
+				Assert.DoesNotContain("Request 2026", Ui.Children(form, "Signing 2026"));
 			});
 		}
 
 		static string Modulus(ApplicationForm form, TreeNode keyPair)
 		{
 			Ui.Field<TreeView>(form, "tree").SelectedNode = keyPair;
-			string view = View(form);
+			string view = Ui.View(form);
 			int start = view.IndexOf("<th>Modulus</th>");
 			return view.Substring(start, view.IndexOf("</td>", start) - start);
 		}
@@ -112,21 +95,21 @@ namespace SecureStore.Manager.Tests
 			List<string> messages = new List<string>();
 			Ui.Run(form, () =>
 			{
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.OnFileDialog(Data("key.p8"));
 				Ui.OnDialog("PasswordForm", dialog => Ui.Accept(dialog, "textPassword", "wrong"));
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Import key pair (PKCS#8)");
 				Assert.Single(messages);
-				Assert.Equal(new[] { "Signing 2026", "Signing 2027" }, Children(form, "My certificates"));
+				Assert.Equal(new[] { "Signing 2026", "Signing 2027" }, Ui.Children(form, "My certificates"));
 			}, () =>
 			{
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.OnFileDialog(Data("key.p8"));
 				Ui.OnDialog("PasswordForm", dialog => Ui.Accept(dialog, "textPassword", "secret"));
 				Ui.Click(form, "Import key pair (PKCS#8)");
-				Assert.Equal(new[] { "Signing 2026", "Signing 2027", "Container 20" }, Children(form, "My certificates"));
-				Assert.Equal(Modulus(form, Select(form, "Exchange key")), Modulus(form, Select(form, "Container 20").Nodes[0]));
+				Assert.Equal(new[] { "Signing 2026", "Signing 2027", "Container 20" }, Ui.Children(form, "My certificates"));
+				Assert.Equal(Modulus(form, Ui.Select(form, "Exchange key")), Modulus(form, Ui.Select(form, "Container 20").Nodes[0]));
 			});
 		}
 
@@ -137,11 +120,11 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "My certificates");
+				Ui.Select(form, "My certificates");
 				Ui.OnFileDialog(Data("key.p12"));
 				Ui.OnDialog("PasswordForm", dialog => Ui.Accept(dialog, "textPassword", "secret"));
 				Ui.Click(form, "Import key pair (PKCS#12)");
-				Assert.Equal(Modulus(form, Select(form, "Signing 2027").Nodes[0]), Modulus(form, Select(form, "Container 20").Nodes[0]));
+				Assert.Equal(Modulus(form, Ui.Select(form, "Signing 2027").Nodes[0]), Modulus(form, Ui.Select(form, "Container 20").Nodes[0]));
 			});
 		}
 
@@ -152,10 +135,10 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Exchange key");
+				Ui.Select(form, "Exchange key");
 				Ui.Click(form, "Delete key pair");
 				Ui.Call(form, "RefreshCard");
-				Assert.Equal(new[] { "Signature key", "Jan Novak", "Jan Novak (encryption)", "Request 2026" }, Children(form, "Signing 2026"));
+				Assert.Equal(new[] { "Signature key", "Jan Novak", "Jan Novak (encryption)", "Request 2026" }, Ui.Children(form, "Signing 2026"));
 			});
 		}
 
@@ -167,7 +150,7 @@ namespace SecureStore.Manager.Tests
 			List<string> messages = new List<string>();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Signing 2027");
+				Ui.Select(form, "Signing 2027");
 				Ui.OnDialog("RenameContainerForm", dialog => Ui.Accept(dialog, "textContainer", "Signing 2026"));
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Rename container");
@@ -175,9 +158,9 @@ namespace SecureStore.Manager.Tests
 				Ui.OnDialog("RenameContainerForm", dialog => Ui.Accept(dialog, "textContainer", "Renewal"));
 				Ui.Click(form, "Rename container");
 				Assert.Equal("Renewal", Ui.Field<TreeView>(form, "tree").SelectedNode.Text);
-				Assert.Contains("<h3>Container: Renewal</h3>", View(form));
+				Assert.Contains("<h3>Container: Renewal</h3>", Ui.View(form));
 				Ui.Call(form, "RefreshCard");
-				Assert.Equal(new[] { "Signing 2026", "Renewal" }, Children(form, "My certificates"));
+				Assert.Equal(new[] { "Signing 2026", "Renewal" }, Ui.Children(form, "My certificates"));
 			});
 		}
 
@@ -188,10 +171,12 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Signing 2027");
+				Ui.Select(form, "Signing 2027");
 				Ui.Click(form, "Use for Windows logon");
-				Assert.Contains("<th>Windows logon</th><td>yes</td>", form.TransformCard(((MyNodeData)Select(form, "Signing 2027").Tag).Id));
-				Assert.Contains("<th>Windows logon</th><td>no</td>", form.TransformCard(((MyNodeData)Select(form, "Signing 2026").Tag).Id));
+				Ui.Select(form, "Signing 2027");
+				Assert.Contains("<th>Windows logon</th><td>yes</td>", Ui.View(form));
+				Ui.Select(form, "Signing 2026");
+				Assert.Contains("<th>Windows logon</th><td>no</td>", Ui.View(form));
 			});
 		}
 
@@ -202,10 +187,10 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Select(form, "Signing 2026");
+				Ui.Select(form, "Signing 2026");
 				Ui.Click(form, "Delete container");
 				Ui.Call(form, "RefreshCard");
-				Assert.Equal(new[] { "Signing 2027" }, Children(form, "My certificates"));
+				Assert.Equal(new[] { "Signing 2027" }, Ui.Children(form, "My certificates"));
 				Assert.DoesNotContain(Ui.Nodes(Ui.Field<TreeView>(form, "tree").Nodes), n => n.Text == "Exchange key" || n.Text == "Request 2026");
 			});
 		}

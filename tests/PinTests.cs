@@ -66,10 +66,8 @@ namespace SecureStore.Manager.Tests
 				Ui.Click(form, "Init store PIN");
 				Assert.False(Item(form, "Init store PIN").Visible);
 				Assert.True(Item(form, "Change store PIN").Enabled);
-				TreeView tree = Ui.Field<TreeView>(form, "tree");
-				tree.SelectedNode = Ui.Nodes(tree.Nodes).First(n => n.Text == "notes.txt");
-				Assert.Equal("notes.txt", tree.SelectedNode.Text);
-				Assert.Contains("Protected&nbsp;notes", form.TransformCard(((MyNodeData)tree.SelectedNode.Tag).Id));
+				Assert.Equal("notes.txt", Ui.Select(form, "notes.txt").Text);
+				Assert.Contains("Protected&nbsp;notes", Ui.View(form));
 			});
 		}
 

@@ -196,6 +196,29 @@ namespace SecureStore.Manager.Tests
 			Field<ToolStrip>(form, "toolMenu").Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
 		}
 
+		/// <summary>
+		/// Selects the first node with that text as a click does; returns the node then selected.
+		/// </summary>
+		public static TreeNode Select(ApplicationForm form, string text)
+		{
+			TreeView tree = Field<TreeView>(form, "tree");
+			tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Text == text);
+			return tree.SelectedNode;
+		}
+
+		/// <summary>
+		/// The view of the selected node (TransformCard as the program feeds the browser).
+		/// </summary>
+		public static string View(ApplicationForm form)
+		{
+			return form.TransformCard(((MyNodeData)Field<TreeView>(form, "tree").SelectedNode.Tag).Id);
+		}
+
+		public static string[] Children(ApplicationForm form, string text)
+		{
+			return Nodes(Field<TreeView>(form, "tree").Nodes).First(n => n.Text == text).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+		}
+
 		public static T Field<T>(object o, string name)
 		{
 			for (Type type = o.GetType(); type != null; type = type.BaseType)

@@ -14,19 +14,13 @@ namespace SecureStore.Manager.Tests
 	/// </summary>
 	public class ViewTests
 	{
-		static TreeNode Node(ApplicationForm form, string text)
-		{
-			return Ui.Nodes(Ui.Field<TreeView>(form, "tree").Nodes).First(n => n.Text == text);
-		}
-
 		/// <summary>
 		/// Selects the node as a click does and returns the view of the node then selected.
 		/// </summary>
 		static string Select(ApplicationForm form, string text)
 		{
-			TreeView tree = Ui.Field<TreeView>(form, "tree");
-			tree.SelectedNode = Node(form, text);
-			return form.TransformCard(((MyNodeData)tree.SelectedNode.Tag).Id);
+			Ui.Select(form, text);
+			return Ui.View(form);
 		}
 
 		[Fact]
