@@ -194,5 +194,21 @@ namespace SecureStore.Manager.Tests
 				Assert.DoesNotContain(Ui.Nodes(Ui.Field<TreeView>(form, "tree").Nodes), n => n.Text == "Exchange key" || n.Text == "Request 2026");
 			});
 		}
+
+		[Fact]
+		public void ChangesAreRefusedWhileThePinIsBlocked()
+		{
+			Ui.NewCard(xml => xml.Replace("<pin><init>1</init><attempt>3</attempt>", "<pin><init>1</init><attempt>0</attempt>"));
+			ApplicationForm form = new ApplicationForm();
+			List<string> messages = new List<string>();
+			Ui.Run(form, () =>
+			{
+				Ui.Select(form, "readme.txt");
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Delete file");
+				Assert.Equal(new[] { Texts.CardErrNoAccess }, messages);
+				Assert.Equal(new[] { "readme.txt" }, Ui.Children(form, "Public files"));
+			});
+		}
 	}
 }

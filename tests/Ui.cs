@@ -96,7 +96,7 @@ namespace SecureStore.Manager.Tests
 				{
 					if (DateTime.Now > deadline)
 						throw new TimeoutException("Still open: " + string.Join(", ", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + " " + f.Text)));
-					if (busy || !shown || Application.OpenForms.Count > 1)
+					if (busy || !shown || Application.OpenForms.Cast<Form>().Count(f => f.Visible) > 1)
 						return;
 					if (queue.Count > 0 && error == null)
 					{

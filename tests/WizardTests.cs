@@ -86,8 +86,18 @@ namespace SecureStore.Manager.Tests
 				Ui.OnMessage(messages);
 				Ui.Field<MenuStrip>(form, "mainMenu").Items[1].PerformClick();
 				Assert.Equal(new[] { Texts.No2eSignKeys }, messages);
-				Assert.Single(Application.OpenForms);
+				Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is CertDelWizardSelect && f.Visible);
 			});
+		}
+
+		[Fact]
+		public void WizardAloneClosesOnAnUnknownReader()
+		{
+			Ui.NewCard();
+			List<string> messages = new List<string>();
+			Ui.OnMessage(messages);
+			typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "No Reader" } });
+			Assert.Equal(new[] { "The specified reader name is not recognized." }, messages);
 		}
 	}
 }

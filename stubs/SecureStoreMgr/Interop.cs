@@ -7,7 +7,7 @@ namespace SecureStoreMgr
 {
 	public enum CardAuthId { Pin, Puk, StorePin }
 
-	public enum CardAuthType { Change, Init, Unblock }
+	public enum CardAuthType { Change, Init }
 
 	[ComImport, Guid("5A3C1F40-7B2E-4C61-9D0A-1E2F3A4B5C60"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
 	public interface ICardManager
