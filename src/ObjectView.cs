@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 
 namespace SecureStore.Manager
@@ -21,8 +22,8 @@ namespace SecureStore.Manager
             if (container.qCert != null)
             {
                 labelCaptions.Text += Texts.Subject + "\n" + Texts.Issuer + "\n" + Texts.ValidTo + "\n" + Texts.SerialNumber + "\n";
-                labelValues.Text += container.qCert.GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, false) + "\n"
-                    + container.qCert.GetNameInfo(System.Security.Cryptography.X509Certificates.X509NameType.SimpleName, true) + "\n"
+                labelValues.Text += container.qCert.GetNameInfo(X509NameType.SimpleName, false) + "\n"
+                    + container.qCert.GetNameInfo(X509NameType.SimpleName, true) + "\n"
                     + container.qCert.NotAfter + "\n" + container.qCert.GetSerialNumberString() + "\n";
             }
             else

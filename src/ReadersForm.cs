@@ -19,8 +19,6 @@ namespace SecureStore.Manager
 		public ReadersForm()
 		{
 			InitializeComponent();
-			web.AllowWebBrowserDrop = false;
-			web.IsWebBrowserContextMenuEnabled = false;
 			web.ObjectForScripting = this;
 		}
 

@@ -99,5 +99,33 @@ namespace SecureStore.Manager.Tests
 			typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "No Reader" } });
 			Assert.Equal(new[] { "The specified reader name is not recognized." }, messages);
 		}
+
+		[Fact]
+		public void WithoutCertificateTheOlderKeyIsRecommendedAndOnlyTheKeyNamed()
+		{
+			Ui.NewCard(xml => xml.Replace("<myCertificate id=\"6\">", "<otherThing id=\"6\">").Replace("</secret></myCertificate>\n        <keyPair id=\"7\"", "</secret></otherThing>\n        <keyPair id=\"7\""));
+			ApplicationForm form = new ApplicationForm();
+			string confirmation = null, view = null;
+			bool recommended1 = false;
+			Ui.Run(form, () =>
+			{
+				Ui.OnDialog("CertDelWizardSelect", wizard =>
+				{
+					recommended1 = Ui.Field<Label>(wizard, "labelRec1").Visible;
+					view = Ui.Field<ObjectView>(wizard, "objectView1").Controls.Find("labelValues", true)[0].Text;
+					Ui.OnDialog("CertDelWizardConfirm", confirm =>
+					{
+						confirmation = Ui.Field<Label>(confirm, "labelConfirm").Text;
+						Click(confirm, "buttonCancel");
+						wizard.Close();
+					});
+					Click(wizard, "buttonDel1");
+				});
+				Ui.Field<MenuStrip>(form, "mainMenu").Items[1].PerformClick();
+				Assert.True(recommended1);
+				Assert.StartsWith("Signing 2026\n" + Texts.NoCertificate + "\n", view);
+				Assert.StartsWith(Texts.KeyDelConfirmation + "\n", confirmation);
+			});
+		}
 	}
 }
