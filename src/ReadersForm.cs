@@ -23,8 +23,8 @@ namespace SecureStore.Manager
 		}
 
 		/// <summary>
-		/// A reload or the first selection with one reader takes the reader without asking; otherwise
-		/// the list is shown.
+		/// A reload, or the first selection with one reader that holds a card, takes the reader without
+		/// asking; otherwise the list is shown.
 		/// </summary>
 		private void ReadersForm_Load(object sender, EventArgs e)
 		{
@@ -40,7 +40,7 @@ namespace SecureStore.Manager
 				Status = owner.GetStatus(Reader);
 				TakeCard(true);
 			}
-			else if (IsFirstSelectReader && owner.IsOnlyOneReader(out id, out hid, out label, out status))
+			else if (IsFirstSelectReader && owner.IsOnlyOneReader(out id, out hid, out label, out status) && status == "CARD_PRESENT")
 			{
 				Reader = label;
 				Status = status;

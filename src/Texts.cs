@@ -167,8 +167,7 @@ namespace SecureStore.Manager
 				{ "qc", "Qualified certificate" }, { "validity", "Validity" }, { "validTo", "Valid to" },
 				{ "serialNumber", "Serial number" }, { "keyType", "Key type" }, { "publicKeyValue", "Public key" },
 				{ "mpsv", "MPSV identifier" }, { "modulus", "Modulus" }, { "exponent", "Exponent" },
-				{ "content", "Content" }, { "binary", "The content is binary." },
-				{ "exportXml", "Export XML" }, { "exportHtml", "Export HTML" }
+				{ "binary", "The content is binary." }, { "exportXml", "Export XML" }, { "exportHtml", "Export HTML" }
 			};
 			StringBuilder sb = new StringBuilder();
 			for (int i = 0; i < texts.GetLength(0); i++)

@@ -86,9 +86,6 @@ namespace SecureStore.Manager.Tests
 			Ui.NewCard();
 			ApplicationForm form = new ApplicationForm();
 			List<string> messages = new List<string>();
-			X509Certificate2 mine = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Jan Novak (encryption)")));
-			X509Certificate2 other = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Petr Svoboda")));
-			X509Certificate2 root = new X509Certificate2(Convert.FromBase64String(Ui.SeedCertificate("Example Root CA")));
 			Ui.Run(form, () =>
 			{
 				Ui.Select(form, "Petr Svoboda");
@@ -102,12 +99,17 @@ namespace SecureStore.Manager.Tests
 				Ui.Click(form, "Register CA certificates");
 				Assert.Equal(new[] { Texts.RegistrationOK, Texts.RegistrationOK, Texts.RegistrationOK }, messages);
 			});
-			foreach (var expected in new[] { Tuple.Create(StoreName.My, mine), Tuple.Create(StoreName.AddressBook, other), Tuple.Create(StoreName.Root, root) })
+			// Every certificate that the test put into the stores is removed again.
+			foreach (var expected in new[] { Tuple.Create(StoreName.My, "//myCertificate"), Tuple.Create(StoreName.AddressBook, "//otherCertificate"), Tuple.Create(StoreName.Root, "//caCertificate") })
 			{
 				X509Store store = new X509Store(expected.Item1, StoreLocation.CurrentUser);
 				store.Open(OpenFlags.ReadWrite);
-				Assert.Contains(store.Certificates.Cast<X509Certificate2>(), c => c.Thumbprint == expected.Item2.Thumbprint);
-				store.Remove(expected.Item2);
+				foreach (string b64 in Ui.SeedCertificates(expected.Item2))
+				{
+					X509Certificate2 cer = new X509Certificate2(Convert.FromBase64String(b64));
+					Assert.Contains(store.Certificates.Cast<X509Certificate2>(), c => c.Thumbprint == cer.Thumbprint);
+					store.Remove(cer);
+				}
 				store.Close();
 			}
 		}

@@ -100,7 +100,7 @@ namespace SecureStore.Manager.Tests
 				Ui.OnDialog("PasswordForm", dialog => Ui.Accept(dialog, "textPassword", "wrong"));
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Import key pair (PKCS#8)");
-				Assert.Single(messages);
+				Assert.StartsWith("The key pair file cannot be read: ", Assert.Single(messages));
 				Assert.Equal(new[] { "Signing 2026", "Signing 2027" }, Ui.Children(form, "My certificates"));
 			}, () =>
 			{
@@ -196,7 +196,7 @@ namespace SecureStore.Manager.Tests
 		}
 
 		[Fact]
-		public void ChangesAreRefusedWhileThePinIsBlocked()
+		public void ChangesAndProtectedFilesAreRefusedWhileTheirPinIsBlocked()
 		{
 			Ui.NewCard(xml => xml.Replace("<pin><init>1</init><attempt>3</attempt>", "<pin><init>1</init><attempt>0</attempt>"));
 			ApplicationForm form = new ApplicationForm();
@@ -208,6 +208,24 @@ namespace SecureStore.Manager.Tests
 				Ui.Click(form, "Delete file");
 				Assert.Equal(new[] { Texts.CardErrNoAccess }, messages);
 				Assert.Equal(new[] { "readme.txt" }, Ui.Children(form, "Public files"));
+			});
+
+			// A blocked store PIN guards the protected files: reading and importing them.
+			string dir = Ui.NewCard(xml => xml.Replace("<storePin><init>0</init><attempt>3</attempt>", "<storePin><init>1</init><attempt>0</attempt>"));
+			string file = Path.Combine(dir, "hello.txt");
+			File.WriteAllText(file, "Hello card");
+			form = new ApplicationForm();
+			messages.Clear();
+			Ui.Run(form, () =>
+			{
+				Ui.OnMessage(messages);
+				Ui.Select(form, "notes.txt");
+				Ui.Select(form, "Protected files");
+				Ui.OnFileDialog(file);
+				Ui.OnMessage(messages);
+				Ui.Click(form, "Import protected file");
+				Assert.Equal(new[] { "Access is denied to this file.", "Access is denied to this file." }, messages);
+				Assert.Equal(new[] { "notes.txt" }, Ui.Children(form, "Protected files"));
 			});
 		}
 	}

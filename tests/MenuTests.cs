@@ -11,16 +11,6 @@ namespace SecureStore.Manager.Tests
 	/// </summary>
 	public class MenuTests
 	{
-		static void Menu(ApplicationForm form, int item)
-		{
-			Ui.Field<MenuStrip>(form, "mainMenu").Items[item].PerformClick();
-		}
-
-		static T Control<T>(Form form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true)[0];
-		}
-
 		[Fact]
 		public void SettingsShowConfigAndOkWritesOnlyWhatChanged()
 		{
@@ -35,14 +25,14 @@ namespace SecureStore.Manager.Tests
 			{
 				Ui.OnDialog("SettingsForm", settings =>
 				{
-					shown = new[] { Control<RadioButton>(settings, "vkeyVirtual").Checked, Control<RadioButton>(settings, "vkeyLarge").Checked, Control<RadioButton>(settings, "logEnable").Checked };
+					shown = new[] { Ui.Control<RadioButton>(settings, "vkeyVirtual").Checked, Ui.Control<RadioButton>(settings, "vkeyLarge").Checked, Ui.Control<RadioButton>(settings, "logEnable").Checked };
 					tabs = Ui.Field<TabControl>(settings, "tabControl1").TabPages.Count;
-					logFile = Control<TextBox>(settings, "logFile").Text;
-					Control<RadioButton>(settings, "vkeyHardware").Checked = true;
-					Control<RadioButton>(settings, "logDisable").Checked = true;
-					Control<Button>(settings, "buttonOK").PerformClick();
+					logFile = Ui.Control<TextBox>(settings, "logFile").Text;
+					Ui.Control<RadioButton>(settings, "vkeyHardware").Checked = true;
+					Ui.Control<RadioButton>(settings, "logDisable").Checked = true;
+					Ui.Control<Button>(settings, "buttonOK").PerformClick();
 				});
-				Menu(form, 3);
+				Ui.Menu(form, 3);
 				Assert.Equal(new[] { true, true, true }, shown);
 				Assert.Equal(2, tabs);
 				Assert.Equal(Path.Combine(dir, "ss.log"), logFile);
@@ -50,16 +40,15 @@ namespace SecureStore.Manager.Tests
 				Assert.Equal(new[] { 0, 2, 0 }, new[] { config.KeyboardType, config.KeyboardSize, config.LogLevel });
 			}, () =>
 			{
-				string before = File.ReadAllText(ini);
 				File.AppendAllText(ini, "PresetRememberPin=1\n");
-				before = File.ReadAllText(ini);
+				string before = File.ReadAllText(ini);
 				Ui.OnDialog("SettingsForm", settings =>
 				{
 					tabs = Ui.Field<TabControl>(settings, "tabControl1").TabPages.Count;
-					Control<RadioButton>(settings, "vkeyRandomVirtual").Checked = true;
-					Control<Button>(settings, "buttonCancel").PerformClick();
+					Ui.Control<RadioButton>(settings, "vkeyRandomVirtual").Checked = true;
+					Ui.Control<Button>(settings, "buttonCancel").PerformClick();
 				});
-				Menu(form, 3);
+				Ui.Menu(form, 3);
 				Assert.Equal(3, tabs);
 				Assert.Equal(before, File.ReadAllText(ini));
 			});
@@ -80,16 +69,16 @@ namespace SecureStore.Manager.Tests
 				Ui.OnDialog("SettingsForm", settings =>
 				{
 					Ui.Field<TabControl>(settings, "tabControl1").SelectedTab = Ui.Field<TabPage>(settings, "tabPageLog");
-					Control<Button>(settings, "openLogFile").PerformClick();
+					Ui.Control<Button>(settings, "openLogFile").PerformClick();
 					started.AddRange(Ui.Started("notepad.exe"));
-					Control<Button>(settings, "openLogFileFolder").PerformClick();
+					Ui.Control<Button>(settings, "openLogFileFolder").PerformClick();
 					started.AddRange(Ui.Started("explorer.exe"));
 					Ui.Call(settings, "SettingsForm_KeyDown", settings, new KeyEventArgs(Keys.Control | Keys.Alt | Keys.Shift | Keys.S));
 					started.AddRange(Ui.Started("notepad.exe"));
-					Control<Button>(settings, "clearLogFile").PerformClick();
-					Control<Button>(settings, "buttonCancel").PerformClick();
+					Ui.Control<Button>(settings, "clearLogFile").PerformClick();
+					Ui.Control<Button>(settings, "buttonCancel").PerformClick();
 				});
-				Menu(form, 3);
+				Ui.Menu(form, 3);
 				Assert.Equal(new[] { "notepad.exe " + log, "explorer.exe " + dir, "notepad.exe " + ini }, started);
 				Assert.Equal("", File.ReadAllText(log));
 			});
@@ -105,10 +94,10 @@ namespace SecureStore.Manager.Tests
 			{
 				Ui.OnDialog("AboutForm", about =>
 				{
-					product = Control<Label>(about, "labelProduct").Text;
-					Control<Button>(about, "buttonOK").PerformClick();
+					product = Ui.Control<Label>(about, "labelProduct").Text;
+					Ui.Control<Button>(about, "buttonOK").PerformClick();
 				});
-				Menu(form, 4);
+				Ui.Menu(form, 4);
 				Assert.Equal("Northwind SecureStore 1.0", product);
 			});
 		}
@@ -128,7 +117,7 @@ namespace SecureStore.Manager.Tests
 				Ui.Run(form, () =>
 				{
 					Ui.OnMessage(messages);
-					Menu(form, 2);
+					Ui.Menu(form, 2);
 					Assert.Contains("SecureStoreCSP", Assert.Single(messages));
 				});
 			}
@@ -143,7 +132,7 @@ namespace SecureStore.Manager.Tests
 		{
 			Ui.NewCard();
 			ApplicationForm form = new ApplicationForm();
-			Ui.Run(form, () => Menu(form, 5), () => Assert.Fail("still open"));
+			Ui.Run(form, () => Ui.Menu(form, 5), () => Assert.Fail("still open"));
 			Assert.True(form.IsDisposed);
 			form = new ApplicationForm();
 			Ui.Run(form, () => Ui.Call(form, "ApplicationForm_KeyDown", form, new KeyEventArgs(Keys.Alt | Keys.F4)), () => Assert.Fail("still open"));

@@ -16,11 +16,6 @@ namespace SecureStore.Manager.Tests
 			return form.TransformCard(((MyNodeData)tree.Nodes[0].Tag).Id);
 		}
 
-		static ToolStripItem Item(ApplicationForm form, string text)
-		{
-			return Ui.Field<ToolStrip>(form, "toolMenu").Items.Cast<ToolStripItem>().First(i => i.Text == text);
-		}
-
 		[Fact]
 		public void ChangePinThroughThePinPadRestoresTheAttempts()
 		{
@@ -41,12 +36,12 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Assert.False(Item(form, "Change PIN").Enabled);
+				Assert.False(Ui.Item(form, "Change PIN").Enabled);
 				Assert.Contains("<th>PIN</th><td>initialised, blocked</td>", Info(form));
 				Ui.Click(form, "Unblock PIN");
 				Assert.Contains("<th>PIN</th><td>initialised, 3 attempts left</td>", Info(form));
-				Assert.False(Item(form, "Unblock PIN").Enabled);
-				Assert.True(Item(form, "Change PIN").Enabled);
+				Assert.False(Ui.Item(form, "Unblock PIN").Enabled);
+				Assert.True(Ui.Item(form, "Change PIN").Enabled);
 			});
 		}
 
@@ -57,15 +52,15 @@ namespace SecureStore.Manager.Tests
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
 			{
-				Assert.False(Item(form, "Change store PIN").Enabled);
+				Assert.False(Ui.Item(form, "Change store PIN").Enabled);
 				Ui.OnDialog("ChangeUnblockPinForm", dialog =>
 				{
-					Assert.False(dialog.Controls.Find("textCurrent", true)[0].Visible);
+					Assert.False(Ui.Control<TextBox>(dialog, "textCurrent").Visible);
 					Ui.Accept(dialog, "textNew", "5555", "textRepeat", "5555");
 				});
 				Ui.Click(form, "Init store PIN");
-				Assert.False(Item(form, "Init store PIN").Visible);
-				Assert.True(Item(form, "Change store PIN").Enabled);
+				Assert.False(Ui.Item(form, "Init store PIN").Visible);
+				Assert.True(Ui.Item(form, "Change store PIN").Enabled);
 				Assert.Equal("notes.txt", Ui.Select(form, "notes.txt").Text);
 				Assert.Contains("Protected&nbsp;notes", Ui.View(form));
 			});
@@ -82,7 +77,7 @@ namespace SecureStore.Manager.Tests
 				Ui.OnDialog("ChangeUnblockPinForm", dialog => Ui.Accept(dialog, "textCurrent", "9999", "textNew", "2222", "textRepeat", "2222"));
 				Ui.OnMessage(messages);
 				Ui.Click(form, "Change store PIN");
-				Assert.Single(messages);
+				Assert.Equal(new[] { "The card cannot be accessed because the wrong PIN was presented." }, messages);
 				Assert.Contains("<th>Store PIN</th><td>initialised, 2 attempts left</td>", Info(form));
 			}, () =>
 			{
@@ -114,7 +109,7 @@ namespace SecureStore.Manager.Tests
 			messages.Clear();
 			Ui.Run(form, () =>
 			{
-				Assert.False(Item(form, "Unblock store PIN").Enabled);
+				Assert.False(Ui.Item(form, "Unblock store PIN").Enabled);
 				Ui.OnDialog("ChangeUnblockPinForm", dialog => Ui.Accept(dialog, "textCurrent", "12345678", "textNew", "2222", "textRepeat", "2222"));
 				Ui.OnMessage(messages);
 				form.UnblockPin((MyNodeData)Ui.Field<TreeView>(form, "tree").Nodes[0].Tag, true);

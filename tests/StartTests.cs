@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -28,6 +29,28 @@ namespace SecureStore.Manager.Tests
 				// F5 reloads the card through the reader dialog without a question.
 				Ui.Call(form, "ApplicationForm_KeyDown", form, new KeyEventArgs(Keys.F5));
 				Assert.Equal(6, Ui.Field<TreeView>(form, "tree").Nodes.Count);
+			});
+		}
+
+		[Fact]
+		public void StartWithAnEmptyReaderShowsTheReaderList()
+		{
+			string dir = Ui.NewCard();
+			System.Environment.SetEnvironmentVariable("SECURESTORE_CARD", System.IO.Path.Combine(dir, "none.xml"));
+			ApplicationForm form = new ApplicationForm();
+			List<string> messages = new List<string>();
+			string list = null;
+			Ui.OnMessage(messages);
+			Ui.OnDialog("ReadersForm", readers =>
+			{
+				list = form.TransformReadersList();
+				readers.Close();
+			});
+			Ui.Run(form, () =>
+			{
+				Assert.Contains("<td>Virtual Reader 0</td><td>EMPTY</td>", list);
+				Assert.Empty(messages);
+				Assert.Empty(Ui.Field<TreeView>(form, "tree").Nodes);
 			});
 		}
 	}

@@ -24,13 +24,21 @@ namespace SecureStore.Manager.Tests
 		}
 
 		/// <summary>
+		/// The base64 DER of the seed card's certificates that the XPath names.
+		/// </summary>
+		public static string[] SeedCertificates(string xpath)
+		{
+			XmlDocument card = new XmlDocument();
+			card.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "card.xml"));
+			return card.SelectNodes(xpath + "/secret").Cast<XmlNode>().Select(n => n.InnerText).ToArray();
+		}
+
+		/// <summary>
 		/// The base64 DER of a certificate of the seed card, by its label.
 		/// </summary>
 		public static string SeedCertificate(string label)
 		{
-			XmlDocument card = new XmlDocument();
-			card.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "card.xml"));
-			return card.SelectSingleNode("//*[metaCertificate][label='" + label + "']/secret").InnerText;
+			return SeedCertificates("//*[metaCertificate][label='" + label + "']")[0];
 		}
 
 		/// <summary>
@@ -184,16 +192,34 @@ namespace SecureStore.Manager.Tests
 		public static void Accept(Form dialog, params string[] fields)
 		{
 			for (int i = 0; i < fields.Length; i += 2)
-				dialog.Controls.Find(fields[i], true)[0].Text = fields[i + 1];
-			((Button)dialog.Controls.Find("buttonOK", true)[0]).PerformClick();
+				Control<Control>(dialog, fields[i]).Text = fields[i + 1];
+			Control<Button>(dialog, "buttonOK").PerformClick();
+		}
+
+		public static T Control<T>(Form form, string name) where T : Control
+		{
+			return (T)form.Controls.Find(name, true)[0];
 		}
 
 		/// <summary>
-		/// Clicks the main window's toolbar item with that text (as built for the selected node).
+		/// The main window's toolbar item with that text (as built for the selected node).
 		/// </summary>
+		public static ToolStripItem Item(ApplicationForm form, string text)
+		{
+			return Field<ToolStrip>(form, "toolMenu").Items.Cast<ToolStripItem>().First(i => i.Text == text);
+		}
+
 		public static void Click(ApplicationForm form, string text)
 		{
-			Field<ToolStrip>(form, "toolMenu").Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+			Item(form, text).PerformClick();
+		}
+
+		/// <summary>
+		/// Clicks the main menu's item at that index.
+		/// </summary>
+		public static void Menu(ApplicationForm form, int item)
+		{
+			Field<MenuStrip>(form, "mainMenu").Items[item].PerformClick();
 		}
 
 		/// <summary>

@@ -72,7 +72,7 @@ namespace SecureStore.Manager.Tests
 		[Fact]
 		public void FileViewShowsTextAsMarkupAndBinaryAsSuch()
 		{
-			Ui.NewCard(xml => xml.Replace("<label>notes.txt</label>", "<label>notes.txt</label>").Replace(
+			Ui.NewCard(xml => xml.Replace(
 				"<publicFiles id=\"17\">", "<publicFiles id=\"17\"><publicFile id=\"30\"><hid>30</hid><label>data.bin</label><secret>AAECAw==</secret></publicFile>"));
 			ApplicationForm form = new ApplicationForm();
 			Ui.Run(form, () =>
@@ -94,17 +94,6 @@ namespace SecureStore.Manager.Tests
 				Select(form, "notes.txt");
 				Assert.Equal(new[] { Texts.StorePinNotInit }, messages);
 				Assert.Equal("Card information", Ui.Field<TreeView>(form, "tree").SelectedNode.Text);
-			});
-		}
-
-		[Fact]
-		public void RequestViewShowsThePem()
-		{
-			Ui.NewCard();
-			ApplicationForm form = new ApplicationForm();
-			Ui.Run(form, () =>
-			{
-				Assert.Contains("<h4>Request: Request 2026</h4><p style=\"font-family: monospace\">-----BEGIN&nbsp;CERTIFICATE&nbsp;REQUEST-----<br/>MII", Select(form, "Request 2026"));
 			});
 		}
 

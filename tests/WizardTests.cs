@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Text.RegularExpressions;
 using System.Xml;
 using SecureStoreMgr;
 using Xunit;
@@ -13,11 +14,6 @@ namespace SecureStore.Manager.Tests
 	/// </summary>
 	public class WizardTests
 	{
-		static void Click(Form form, string button)
-		{
-			((Button)form.Controls.Find(button, true)[0]).PerformClick();
-		}
-
 		[Fact]
 		public void WizardRecommendsTheEarlierCertificateAndDeletesIt()
 		{
@@ -33,20 +29,20 @@ namespace SecureStore.Manager.Tests
 					cells = string.Join("|", grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[0].Value + "=" + r.Cells[1].Value));
 					recommended1 = Ui.Field<Label>(wizard, "labelRec1").Visible;
 					recommended2 = Ui.Field<Label>(wizard, "labelRec2").Visible;
-					Ui.OnDialog("CertDelWizardConfirm", confirm => Click(confirm, "buttonCancel"));
-					Click(wizard, "buttonDel1");
+					Ui.OnDialog("CertDelWizardConfirm", confirm => Ui.Control<Button>(confirm, "buttonCancel").PerformClick());
+					Ui.Control<Button>(wizard, "buttonDel1").PerformClick();
 					Ui.OnDialog("CertDelWizardSelect", again =>
 					{
 						keptAfterCancel = again == wizard;
 						Ui.OnDialog("CertDelWizardConfirm", confirm =>
 						{
 							confirmation = Ui.Field<Label>(confirm, "labelConfirm").Text;
-							Click(confirm, "buttonConfirm");
+							Ui.Control<Button>(confirm, "buttonConfirm").PerformClick();
 						});
-						Click(wizard, "buttonDel1");
+						Ui.Control<Button>(wizard, "buttonDel1").PerformClick();
 					});
 				});
-				Ui.Field<MenuStrip>(form, "mainMenu").Items[1].PerformClick();
+				Ui.Menu(form, 1);
 				Assert.Equal("Reader=Virtual Reader 0|Card number=1605000123", cells);
 				Assert.True(recommended1);
 				Assert.False(recommended2);
@@ -65,8 +61,8 @@ namespace SecureStore.Manager.Tests
 			Ui.OnDialog("CertDelWizardSelect", wizard =>
 			{
 				view = Ui.Field<ObjectView>(wizard, "objectView2").Controls.Find("labelValues", true)[0].Text;
-				Ui.OnDialog("CertDelWizardConfirm", confirm => Click(confirm, "buttonConfirm"));
-				Click(wizard, "buttonDel2");
+				Ui.OnDialog("CertDelWizardConfirm", confirm => Ui.Control<Button>(confirm, "buttonConfirm").PerformClick());
+				Ui.Control<Button>(wizard, "buttonDel2").PerformClick();
 			});
 			typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { "Virtual Reader 0" } });
 			Assert.StartsWith("Signing 2027\nJan Novak\nExample Root CA\n", view);
@@ -84,7 +80,7 @@ namespace SecureStore.Manager.Tests
 			Ui.Run(form, () =>
 			{
 				Ui.OnMessage(messages);
-				Ui.Field<MenuStrip>(form, "mainMenu").Items[1].PerformClick();
+				Ui.Menu(form, 1);
 				Assert.Equal(new[] { Texts.No2eSignKeys }, messages);
 				Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f is CertDelWizardSelect && f.Visible);
 			});
@@ -103,7 +99,7 @@ namespace SecureStore.Manager.Tests
 		[Fact]
 		public void WithoutCertificateTheOlderKeyIsRecommendedAndOnlyTheKeyNamed()
 		{
-			Ui.NewCard(xml => xml.Replace("<myCertificate id=\"6\">", "<otherThing id=\"6\">").Replace("</secret></myCertificate>\n        <keyPair id=\"7\"", "</secret></otherThing>\n        <keyPair id=\"7\""));
+			Ui.NewCard(xml => Regex.Replace(xml, "<myCertificate id=\"6\">.*</myCertificate>", ""));
 			ApplicationForm form = new ApplicationForm();
 			string confirmation = null, view = null;
 			bool recommended1 = false;
@@ -116,12 +112,12 @@ namespace SecureStore.Manager.Tests
 					Ui.OnDialog("CertDelWizardConfirm", confirm =>
 					{
 						confirmation = Ui.Field<Label>(confirm, "labelConfirm").Text;
-						Click(confirm, "buttonCancel");
+						Ui.Control<Button>(confirm, "buttonCancel").PerformClick();
 						wizard.Close();
 					});
-					Click(wizard, "buttonDel1");
+					Ui.Control<Button>(wizard, "buttonDel1").PerformClick();
 				});
-				Ui.Field<MenuStrip>(form, "mainMenu").Items[1].PerformClick();
+				Ui.Menu(form, 1);
 				Assert.True(recommended1);
 				Assert.StartsWith("Signing 2026\n" + Texts.NoCertificate + "\n", view);
 				Assert.StartsWith(Texts.KeyDelConfirmation + "\n", confirmation);

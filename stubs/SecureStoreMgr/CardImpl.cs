@@ -13,10 +13,17 @@ using Org.BouncyCastle.Security;
 
 namespace SecureStoreMgr
 {
-	[ComVisible(true)]
-	public class CardImpl : Icard
+	public class CardImpl : cardCom, card
 	{
 		private readonly XmlDocument _card;
+
+		/// <summary>
+		/// The COM object underneath is an empty managed one: the card's calls never go through it.
+		/// </summary>
+		static CardImpl()
+		{
+			ExtensibleClassFactory.RegisterObjectCreationCallback(unknown => Marshal.GetIUnknownForObject(new object()));
+		}
 
 		public CardImpl(XmlDocument card)
 		{
@@ -98,9 +105,10 @@ namespace SecureStoreMgr
 			Set(id, pin);
 		}
 
-		private void CheckAccess()
+		/// <summary>A blocked PIN refuses every change; a blocked store PIN the protected files.</summary>
+		private void CheckAccess(CardAuthId id = CardAuthId.Pin)
 		{
-			if (GetAuthIdAttempt(CardAuthId.Pin) == 0)
+			if (GetAuthIdAttempt(id) == 0)
 				throw new COMException("Access is denied to this file.", Store.SCARD_E_NO_ACCESS);
 		}
 
@@ -126,7 +134,10 @@ namespace SecureStoreMgr
 		{
 			XmlNode file = Find(hid, "publicFile|protectedFile|request");
 			if (file.Name == "protectedFile")
+			{
 				CheckAccess();
+				CheckAccess(CardAuthId.StorePin);
+			}
 			return file["secret"].InnerText;
 		}
 
@@ -139,7 +150,7 @@ namespace SecureStoreMgr
 		private XmlElement Add(string parentPath, string name, string label, string meta, string secret)
 		{
 			int id = _card.SelectNodes("//@id").Cast<XmlNode>().Max(a => int.Parse(a.Value)) + 1;
-			int hid = _card.SelectNodes("//hid").Cast<XmlNode>().Max(h => int.Parse(h.InnerText)) + 1;
+			int hid = _card.SelectNodes("//hid").Cast<XmlNode>().Select(h => int.Parse(h.InnerText)).DefaultIfEmpty(0).Max() + 1;
 			XmlElement element = _card.CreateElement(name);
 			element.SetAttribute("id", id.ToString());
 			element.InnerXml = "<hid>" + hid + "</hid><label/>" + meta + "<secret/>";
@@ -195,7 +206,10 @@ namespace SecureStoreMgr
 		{
 			CheckAccess();
 			if (isProtected)
+			{
+				CheckAccess(CardAuthId.StorePin);
 				Add("/card/protectedFiles", "protectedFile", name, "", b64data);
+			}
 			else
 				Add("/card/publicFiles", "publicFile", name, "", b64data);
 		}
@@ -240,8 +254,16 @@ namespace SecureStoreMgr
 		private sealed class Password : IPasswordFinder
 		{
 			private readonly string _password;
-			public Password(string password) { _password = password; }
-			public char[] GetPassword() { return _password.ToCharArray(); }
+
+			public Password(string password)
+			{
+				_password = password;
+			}
+
+			public char[] GetPassword()
+			{
+				return _password.ToCharArray();
+			}
 		}
 
 		private bool Delete(uint hid, string names)

@@ -12,17 +12,7 @@ namespace SecureStoreMgr
 
 	public interface IConfig
 	{
-		CustomerCode CustomerCode { get; }
 		string Version { get; }
-		bool SimpleRequest { get; }
-		int KeyboardType { get; set; }
-		int KeyboardSize { get; set; }
-		bool RememberPinChecked { get; set; }
-		bool RememberPinEnable { get; set; }
-		bool PresetRememberPin { get; }
-		int LogLevel { get; set; }
-		string LogFile { get; }
-		string IniFile { get; }
 	}
 
 	public class Config : IConfig

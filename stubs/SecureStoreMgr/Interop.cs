@@ -29,8 +29,11 @@ namespace SecureStoreMgr
 		}
 	}
 
-	[ComImport, Guid("5A3C1F42-7B2E-4C61-9D0A-1E2F3A4B5C60"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-	public interface Icard
+	/// <summary>
+	/// The card: a plain interface, so that its calls stay managed and a COMException reaches the
+	/// program with its message as well as its code (see CardImpl).
+	/// </summary>
+	public interface card
 	{
 		string GetMetaData(bool reload);
 		int GetAuthIdAttempt(CardAuthId id);
@@ -53,22 +56,9 @@ namespace SecureStoreMgr
 		void MarkContainerWinlogon(uint hid);
 	}
 
-	[ComImport, Guid("5A3C1F42-7B2E-4C61-9D0A-1E2F3A4B5C60"), CoClass(typeof(cardClass))]
-	public interface card : Icard { }
-
+	/// <summary>The COM class that a card object derives from, so that Marshal can release it.</summary>
 	[ComImport, Guid("5A3C1F43-7B2E-4C61-9D0A-1E2F3A4B5C60")]
 	public class cardCom { }
-
-	public class cardClass : cardCom
-	{
-		/// <summary>The implementation that the next created card object wraps.</summary>
-		internal static Icard next;
-
-		static cardClass()
-		{
-			ExtensibleClassFactory.RegisterObjectCreationCallback(unknown => Marshal.GetIUnknownForObject(next));
-		}
-	}
 
 	public static class CardManagerExtensions
 	{
@@ -78,8 +68,7 @@ namespace SecureStoreMgr
 		/// </summary>
 		public static card GetCard(this CardManager manager, string reader)
 		{
-			cardClass.next = new CardImpl(Store.Open(reader));
-			return new card();
+			return new CardImpl(Store.Open(reader));
 		}
 	}
 
