@@ -349,11 +349,10 @@ namespace SecureStore.Manager
 
 		private void tree_KeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.Apps)
+			// An empty tree (no card loaded) has no selected node, and so no menu.
+			if (e.KeyCode == Keys.Apps && tree.SelectedNode != null)
 			{
 				e.Handled = true;
-				// Assumes a node is selected. The Apps key is only handled after LoadTreeView has
-				// selected the first node.
 				MyNodeData data = (MyNodeData)tree.SelectedNode.Tag;
 				MakeContextMenuByNode(treeContextMenu, data);
 				// Opened at the tree's top-left corner because a key press gives no mouse

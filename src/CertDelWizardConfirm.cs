@@ -55,7 +55,7 @@ namespace SecureStore.Manager
             // With FlatStyle.System the native button draws itself, so the message sent to its
             // handle below changes what is shown.
             buttonConfirm.FlatStyle = System.Windows.Forms.FlatStyle.System;
-            SendMessage(buttonConfirm.Handle, 0x1604, 0, 0xFFFFFFFF);
+            SendMessage(buttonConfirm.Handle, 0x160C, 0, 0xFFFFFFFF);
         }
 
 

@@ -177,8 +177,8 @@ namespace SecureStore.Manager
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            // An exception from a setter is ignored, and the setters after it do not run. The
-            // dialog still closes with OK.
+            // An exception from a setter is shown, the setters after it do not run, and the
+            // dialog stays open.
             try
             {
                 SetKeyboardType();
@@ -191,8 +191,10 @@ namespace SecureStore.Manager
                 }
                 SetLogLevel();
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, Texts.ApplicationFormTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
             }
 
             DialogResult = DialogResult.OK;
@@ -281,9 +283,9 @@ namespace SecureStore.Manager
                 value = 4;
             }
 
-            // Any stored nonzero level shows as enabled, so pressing OK after switching between on
-            // and off stores 4 instead of that level.
-            if (value != -1 && value != _logLevel)
+            // Any stored nonzero level shows as enabled, so it is kept unless logging is switched
+            // off, and switching it on stores 4.
+            if (value != -1 && (value == 0) != (_logLevel == 0))
             {
                 Program.Config.LogLevel = value;
                 _logLevel = value;
@@ -309,9 +311,11 @@ namespace SecureStore.Manager
                     process.StartInfo.Arguments = QuoteArgument(info.DirectoryName);
                     process.StartInfo.UseShellExecute = false;
                     process.Start();
-                    // WaitForInputIdle throws for a process without a message loop. Close releases
-                    // only the handle and leaves Explorer running.
-                    process.WaitForInputIdle();
+                    // WaitForInputIdle throws for a process without a message loop, and for an
+                    // Explorer that handed the folder to a running one and exited, so that one is
+                    // not waited on. Close releases only the handle and leaves Explorer running.
+                    if (!process.HasExited)
+                        process.WaitForInputIdle();
                     process.Close();
                 }
             }

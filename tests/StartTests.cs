@@ -50,7 +50,11 @@ namespace SecureStore.Manager.Tests
 			{
 				Assert.Contains("<td>Virtual Reader 0</td><td>EMPTY</td>", list);
 				Assert.Empty(messages);
-				Assert.Empty(Ui.Field<TreeView>(form, "tree").Nodes);
+				TreeView tree = Ui.Field<TreeView>(form, "tree");
+				Assert.Empty(tree.Nodes);
+				// The Apps key on the empty tree opens no menu.
+				Ui.Call(form, "tree_KeyDown", tree, new KeyEventArgs(Keys.Apps));
+				Assert.False(Ui.Field<ContextMenuStrip>(form, "treeContextMenu").Visible);
 			});
 		}
 	}
