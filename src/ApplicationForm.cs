@@ -381,10 +381,10 @@ namespace SecureStore.Manager
 		{
 			// Names the object being created, so the COM error message below can say which
 			// creation failed.
-			string object1 = "Config";
+			string objectName = "Config";
 			try
 			{
-				object1 = "CardManager";
+				objectName = "CardManager";
 				_cardManager = new CardManager();
 
 				// Only the title suffix depends on the customer code.
@@ -418,9 +418,9 @@ namespace SecureStore.Manager
 			{
 				string message;
 				// This specific COM error code is reported as a failure to create the object named
-				// in object1.
+				// in objectName.
 				if (ex.ErrorCode == -2147221163)
-					message = "Creating the " + object1 + " object failed.\n" + ex.Message;
+					message = "Creating the " + objectName + " object failed.\n" + ex.Message;
 				else
 					message = ex.Message;
 				MessageBox.Show(message, Texts.ApplicationFormTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -652,28 +652,28 @@ namespace SecureStore.Manager
 			tree.Focus();
 			tree.Nodes.Clear();
 			TreeNode node1, node2, node3;
-            XmlNode certificatesNode;
+            XmlNode groupNode;
 
-      certificatesNode = _cardXml.DocumentElement.SelectSingleNode ("info");
-      if (certificatesNode != null)
+      groupNode = _cardXml.DocumentElement.SelectSingleNode ("info");
+      if (groupNode != null)
       {
         node1 = new TreeNode ();
-        node1.Tag = MyNodeData.Set (certificatesNode, node1);
+        node1.Tag = MyNodeData.Set (groupNode, node1);
         node1.Text = ((MyNodeData)node1.Tag).Label;
         // Image indexes match the imageList keys set in InitializeComponent, for example 9 is
         // smartcard16.ico and 2 is cert16.ico.
         node1.SelectedImageIndex = node1.ImageIndex = 9;
         tree.Nodes.Add (node1);
       }
-      certificatesNode = _cardXml.DocumentElement.SelectSingleNode ("myCertificates");
-      if (certificatesNode != null)
+      groupNode = _cardXml.DocumentElement.SelectSingleNode ("myCertificates");
+      if (groupNode != null)
       {
         node1 = new TreeNode ();
-        node1.Tag = MyNodeData.Set (certificatesNode, node1);
+        node1.Tag = MyNodeData.Set (groupNode, node1);
         node1.Text = ((MyNodeData)node1.Tag).Label;
         node1.SelectedImageIndex = node1.ImageIndex = 2;
         tree.Nodes.Add (node1);
-        foreach (XmlNode xmln_container in certificatesNode.SelectNodes ("containers/container"))
+        foreach (XmlNode xmln_container in groupNode.SelectNodes ("containers/container"))
         {
           node2 = new TreeNode ();
           node2.Tag = MyNodeData.Set (xmln_container, node2);
@@ -711,15 +711,15 @@ namespace SecureStore.Manager
           }
         }
       }
-      certificatesNode = _cardXml.DocumentElement.SelectSingleNode ("otherCertificates");
-      if (certificatesNode != null)
+      groupNode = _cardXml.DocumentElement.SelectSingleNode ("otherCertificates");
+      if (groupNode != null)
       {
         node1 = new TreeNode ();
-        node1.Tag = MyNodeData.Set (certificatesNode, node1);
+        node1.Tag = MyNodeData.Set (groupNode, node1);
         node1.Text = ((MyNodeData)node1.Tag).Label;
         node1.SelectedImageIndex = node1.ImageIndex = 2;
         tree.Nodes.Add (node1);
-        foreach (XmlNode xmln_certificate in certificatesNode.SelectNodes ("otherCertificate"))
+        foreach (XmlNode xmln_certificate in groupNode.SelectNodes ("otherCertificate"))
         {
           node2 = new TreeNode ();
           node2.Tag = MyNodeData.Set (xmln_certificate, node2);
@@ -729,15 +729,15 @@ namespace SecureStore.Manager
           node1.Nodes.Add (node2);
         }
       }
-      certificatesNode = _cardXml.DocumentElement.SelectSingleNode ("caCertificates");
-      if (certificatesNode != null)
+      groupNode = _cardXml.DocumentElement.SelectSingleNode ("caCertificates");
+      if (groupNode != null)
       {
         node1 = new TreeNode ();
-        node1.Tag = MyNodeData.Set (certificatesNode, node1);
+        node1.Tag = MyNodeData.Set (groupNode, node1);
         node1.Text = ((MyNodeData)node1.Tag).Label;
         node1.SelectedImageIndex = node1.ImageIndex = 2;
         tree.Nodes.Add (node1);
-        foreach (XmlNode xmln_certificate in certificatesNode.SelectNodes ("caCertificate"))
+        foreach (XmlNode xmln_certificate in groupNode.SelectNodes ("caCertificate"))
         {
           node2 = new TreeNode ();
           node2.Tag = MyNodeData.Set (xmln_certificate, node2);
@@ -747,15 +747,15 @@ namespace SecureStore.Manager
           node1.Nodes.Add (node2);
         }
       }
-      certificatesNode = _cardXml.DocumentElement.SelectSingleNode ("publicFiles");
-      if (certificatesNode != null)
+      groupNode = _cardXml.DocumentElement.SelectSingleNode ("publicFiles");
+      if (groupNode != null)
       {
         node1 = new TreeNode ();
-        node1.Tag = MyNodeData.Set (certificatesNode, node1);
+        node1.Tag = MyNodeData.Set (groupNode, node1);
         node1.Text = ((MyNodeData)node1.Tag).Label;
         node1.SelectedImageIndex = node1.ImageIndex = 4;
         tree.Nodes.Add (node1);
-        foreach (XmlNode xmln_file in certificatesNode.SelectNodes ("publicFile"))
+        foreach (XmlNode xmln_file in groupNode.SelectNodes ("publicFile"))
         {
           node2 = new TreeNode ();
           node2.Tag = MyNodeData.Set (xmln_file, node2);
@@ -764,15 +764,15 @@ namespace SecureStore.Manager
           node1.Nodes.Add (node2);
         }
       }
-      certificatesNode = _cardXml.DocumentElement.SelectSingleNode ("protectedFiles");
-      if (certificatesNode != null)
+      groupNode = _cardXml.DocumentElement.SelectSingleNode ("protectedFiles");
+      if (groupNode != null)
       {
         node1 = new TreeNode ();
-        node1.Tag = MyNodeData.Set (certificatesNode, node1);
+        node1.Tag = MyNodeData.Set (groupNode, node1);
         node1.Text = ((MyNodeData)node1.Tag).Label;
         node1.SelectedImageIndex = node1.ImageIndex = 5;
         tree.Nodes.Add (node1);
-        foreach (XmlNode xmln_file in certificatesNode.SelectNodes ("protectedFile"))
+        foreach (XmlNode xmln_file in groupNode.SelectNodes ("protectedFile"))
         {
           node2 = new TreeNode ();
           node2.Tag = MyNodeData.Set (xmln_file, node2);
@@ -842,13 +842,12 @@ namespace SecureStore.Manager
 			string b64cert = _card.GetCertificate(data.Hid);
 
 			StringBuilder sb = new StringBuilder();
-			X509Certificate2 cer = new X509Certificate2();
-			cer = new X509Certificate2(Convert.FromBase64String(b64cert));
+			X509Certificate2 cer = new X509Certificate2(Convert.FromBase64String(b64cert));
 
-			string temp = cer.SubjectName.Decode(X500DistinguishedNameFlags.UseNewLines | X500DistinguishedNameFlags.DoNotUseQuotes);
+			string subject = cer.SubjectName.Decode(X500DistinguishedNameFlags.UseNewLines | X500DistinguishedNameFlags.DoNotUseQuotes);
 			// Each RDN is on its own line because of UseNewLines. Splitting on both CR and LF with
 			// RemoveEmptyEntries gives one item per RDN.
-			foreach (string subjectItem in temp.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+			foreach (string subjectItem in subject.Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
 			{
                 if (subjectItem.Contains("SERIALNUMBER=ICA")) //NOTE: specificky element SERIALNUMBER
                 {
@@ -878,8 +877,8 @@ namespace SecureStore.Manager
 			if (((issuer.IndexOf("I.CA", StringComparison.OrdinalIgnoreCase) > 0) &&
 				 (issuer.IndexOf("QUALIFIED", StringComparison.OrdinalIgnoreCase) > 0))
 				||
-				((temp.IndexOf("I.CA", StringComparison.OrdinalIgnoreCase) > 0) &&
-				 (temp.IndexOf("QUALIFIED", StringComparison.OrdinalIgnoreCase) >
+				((subject.IndexOf("I.CA", StringComparison.OrdinalIgnoreCase) > 0) &&
+				 (subject.IndexOf("QUALIFIED", StringComparison.OrdinalIgnoreCase) >
 				  0)))
 				isQC = 1;
 
@@ -903,15 +902,15 @@ namespace SecureStore.Manager
 						{
 							// The value after '=' is a hex dump such as "0c 03 41 42 43". With
 							// spaces removed it is decoded two digits per byte.
-							string tempDer = line.Substring(line.IndexOf('=') + 1).Replace(" ", "");
-							byte[] b64der = new byte[tempDer.Length / 2];
-							for (int i = 0; i < b64der.Length; i++)
-								b64der[i] = byte.Parse(tempDer.Substring(i * 2, 2), NumberStyles.HexNumber);
+							string hexDer = line.Substring(line.IndexOf('=') + 1).Replace(" ", "");
+							byte[] der = new byte[hexDer.Length / 2];
+							for (int i = 0; i < der.Length; i++)
+								der[i] = byte.Parse(hexDer.Substring(i * 2, 2), NumberStyles.HexNumber);
 							// 0x0C is the ASN.1 UTF8String tag. The first two bytes (tag and
 							// one-byte length) are skipped and the rest is decoded as UTF-8, for
 							// example 0C 03 41 42 43 gives "ABC".
-							if (b64der[0] == 0x0C)
-								sb.AppendFormat("<mpsv><![CDATA[{0}]]></mpsv>", Encoding.UTF8.GetString(b64der, 2, b64der.Length - 2));
+							if (der[0] == 0x0C)
+								sb.AppendFormat("<mpsv><![CDATA[{0}]]></mpsv>", Encoding.UTF8.GetString(der, 2, der.Length - 2));
 						}
 					}
 				}
@@ -969,11 +968,11 @@ namespace SecureStore.Manager
 		/// </summary>
 		private void LoadKeyPair(MyNodeData data)
 		{
-			string tempData = _card.GetKeyPair(data.Hid, data.Part);
+			string publicKey = _card.GetKeyPair(data.Hid, data.Part);
 			StringBuilder sb = new StringBuilder();
-			string[] xx = tempData.Split('\n');
-			byte[] mod = Convert.FromBase64String(xx[0]);
-			byte[] exp = Convert.FromBase64String(xx[1]);
+			string[] lines = publicKey.Split('\n');
+			byte[] mod = Convert.FromBase64String(lines[0]);
+			byte[] exp = Convert.FromBase64String(lines[1]);
 			// Key size comes from modulus length. A 256-byte modulus gives 2048 bits.
 			sb.AppendFormat("<keyType>RSA ({0} Bits)</keyType>", mod.Length * 8);
 			sb.Append("<modulus>");
@@ -1000,8 +999,7 @@ namespace SecureStore.Manager
 			try
 			{
 				string b64cert = _card.GetCertificate(data.Hid);
-				X509Certificate2 cer = new X509Certificate2();
-				cer = new X509Certificate2(Convert.FromBase64String(b64cert));
+				X509Certificate2 cer = new X509Certificate2(Convert.FromBase64String(b64cert));
 				X509Certificate2UI.DisplayCertificate(cer, Handle);
 				cer.Reset();
 			}
@@ -1063,7 +1061,7 @@ namespace SecureStore.Manager
 			{
 				// Cancelling the PIN entry raises this code. It is not reported and the counters
 				// are not refreshed.
-				if (ex.ErrorCode != -2146434962) // PIN_CANCEL
+				if ((uint)ex.ErrorCode != SCARD_W_CANCELLED_BY_USER)
 				{
 					MessageBox.Show(ex.Message, Texts.ApplicationFormTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 					RefreshInfoTreeNode();
@@ -1109,11 +1107,11 @@ namespace SecureStore.Manager
 			catch (COMException ex)
 			{
 				string message;
-				// These two codes are reported as a wrong PUK and a blocked PUK, as the inline
-				// notes say.
-				if (ex.ErrorCode == -2146434965) // The key parameter is incorrect.
+				// An unblock presents the PUK, so these two codes are reported as a wrong PUK and a
+				// blocked PUK.
+				if ((uint)ex.ErrorCode == SCARD_W_WRONG_CHV)
 					message = Texts.IncorrectPuk;
-				else if (ex.ErrorCode == -2146434964) // Cannot perform this operation because object is blocked.
+				else if ((uint)ex.ErrorCode == SCARD_W_CHV_BLOCKED)
 					message = Texts.PukBlocked;
 				else
 					message = ex.Message;
@@ -1184,19 +1182,19 @@ namespace SecureStore.Manager
 					// The browser executable is used unless the user's http association is set and
 					// does not contain the given ProgId text. In that case the URL is opened
 					// through the shell association.
-					string deafultWebBrowser = "iexplore.exe";
+					string defaultWebBrowser = "iexplore.exe";
 					using (RegistryKey subKey = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\Shell\\Associations\\UrlAssociations\\http\\UserChoice"))
 					{
 						if (subKey != null)
 						{
 							object obj = subKey.GetValue("Progid");
 							if ((obj != null) && (!obj.ToString().Contains("AppXq0fevzme2pys62n3e0fbqa7peapykr8v")))
-								deafultWebBrowser = null;
+								defaultWebBrowser = null;
 						}
 					}
-					if (deafultWebBrowser != null)
+					if (defaultWebBrowser != null)
 					{
-						processNewCert.StartInfo.FileName = deafultWebBrowser;
+						processNewCert.StartInfo.FileName = defaultWebBrowser;
 						processNewCert.StartInfo.Arguments = targetNew;
 					}
 					else
@@ -1245,7 +1243,7 @@ namespace SecureStore.Manager
 			try
 			{
 				int certType = 0;
-				byte[] b64der = null;
+				byte[] der = null;
 				string b64cert = null;
 				if (data.Type == MyNodeType.MyCertificates)
 					certType = 1;
@@ -1268,20 +1266,20 @@ namespace SecureStore.Manager
 					if (openFileDialog.FileName.EndsWith(".cmf", StringComparison.OrdinalIgnoreCase) == false)
 					{
 						X509Certificate2 cer = new X509Certificate2(openFileDialog.FileName);
-						b64der = new byte[cer.RawData.Length];
-						cer.RawData.CopyTo(b64der, 0);
+						der = new byte[cer.RawData.Length];
+						cer.RawData.CopyTo(der, 0);
 						cer.Reset();
 					}
 					else
 					{
 						using (FileStream derStream = new FileStream(openFileDialog.FileName, FileMode.Open))
 						{
-							b64der = new byte[derStream.Length];
-							derStream.Read(b64der, 0, b64der.Length);
+							der = new byte[derStream.Length];
+							derStream.Read(der, 0, der.Length);
 							derStream.Close();
 						}
 					}
-					b64cert = Convert.ToBase64String(b64der);
+					b64cert = Convert.ToBase64String(der);
 					_card.ImportCertificate(b64cert, certType);
 					// After an import the card XML and tree are rebuilt from the card, which also
 					// clears loaded detail data.
@@ -1319,15 +1317,15 @@ namespace SecureStore.Manager
 		{
 			try
 			{
-				MyNodeData tempData;
+				MyNodeData childData;
 				if (data.Type == MyNodeType.MyCertificates)
 				{
 					foreach (TreeNode container in data.TreeNode.Nodes)
 						foreach (TreeNode node in container.Nodes)
 						{
-							tempData = (MyNodeData)node.Tag;
-							if (tempData.Type == MyNodeType.MyCertificate)
-								RegisterCertificate(tempData, false);
+							childData = (MyNodeData)node.Tag;
+							if (childData.Type == MyNodeType.MyCertificate)
+								RegisterCertificate(childData, false);
 						}
 				}
 				else if (data.Type == MyNodeType.OtherCertificates
@@ -1335,10 +1333,10 @@ namespace SecureStore.Manager
 				{
 					foreach (TreeNode node in data.TreeNode.Nodes)
 					{
-						tempData = (MyNodeData)node.Tag;
-						if (tempData.Type == MyNodeType.OtherCertificate
-							|| tempData.Type == MyNodeType.CaCertificate)
-							RegisterCertificate(tempData, false);
+						childData = (MyNodeData)node.Tag;
+						if (childData.Type == MyNodeType.OtherCertificate
+							|| childData.Type == MyNodeType.CaCertificate)
+							RegisterCertificate(childData, false);
 					}
 				}
 				else
@@ -1361,7 +1359,7 @@ namespace SecureStore.Manager
 		public void RegisterCertificate(MyNodeData data, bool okDlg)
 		{
 			X509Certificate2 cer = null;
-			X509Store cerSote = null;
+			X509Store certStore = null;
 			IntPtr kpi_ptr = IntPtr.Zero;
 			try
 			{
@@ -1375,7 +1373,6 @@ namespace SecureStore.Manager
 				else
 					throw new ArgumentException();
 
-				cer = new X509Certificate2();
 				string b64cert = _card.GetCertificate(data.Hid);
 				cer = new X509Certificate2(Convert.FromBase64String(b64cert));
 
@@ -1389,7 +1386,7 @@ namespace SecureStore.Manager
 					kpi.dwProvType = PROV_RSA_FULL;
 					kpi.dwFlags = CERT_SET_KEY_CONTEXT_PROP_ID;
 					kpi.cProvParam = 0;
-					kpi.rgProvParam = (IntPtr)0;
+					kpi.rgProvParam = IntPtr.Zero;
 					// KeyNumber is passed as dwKeySpec, so it must hold the key spec value that
 					// CryptoAPI expects.
 					kpi.dwKeySpec = (uint)data.KeyNumber;
@@ -1407,9 +1404,9 @@ namespace SecureStore.Manager
 						certStoreName = StoreName.CertificateAuthority;
 				}
 
-				cerSote = new X509Store(certStoreName, StoreLocation.CurrentUser);
-				cerSote.Open(OpenFlags.ReadWrite);
-				cerSote.Add(cer);
+				certStore = new X509Store(certStoreName, StoreLocation.CurrentUser);
+				certStore.Open(OpenFlags.ReadWrite);
+				certStore.Add(cer);
 
 				if (okDlg)
 					MessageBox.Show(Texts.RegistrationOK, Texts.ApplicationFormTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -1424,7 +1421,7 @@ namespace SecureStore.Manager
 			}
 			finally
 			{
-				if (cerSote != null) cerSote.Close();
+				if (certStore != null) certStore.Close();
 				if (cer != null) cer.Reset();
 				if (kpi_ptr != IntPtr.Zero)
 					Marshal.FreeHGlobal(kpi_ptr);
@@ -1438,7 +1435,7 @@ namespace SecureStore.Manager
 		{
 			try
 			{
-				byte[] b64der = Convert.FromBase64String(_card.GetCertificate(data.Hid));
+				byte[] der = Convert.FromBase64String(_card.GetCertificate(data.Hid));
 				saveFileDialog.Filter = Texts.Certificate+ " (*.der)|*.der";
                 saveFileDialog.FileName = "cert";
 
@@ -1446,7 +1443,7 @@ namespace SecureStore.Manager
 				{
 					using (FileStream derStream = new FileStream(saveFileDialog.FileName, FileMode.Create))
 					{
-						derStream.Write(b64der, 0, b64der.Length);
+						derStream.Write(der, 0, der.Length);
 						derStream.Close();
 					}
 				}
@@ -1494,7 +1491,7 @@ namespace SecureStore.Manager
 		{
 			try
 			{
-				byte[] b64file = null;
+				byte[] fileBytes = null;
 				string b64data = null;
 				openFileDialog.Filter = Texts.AllFiles + " (*.*)|*.*";
 				openFileDialog.FileName = "";
@@ -1502,11 +1499,11 @@ namespace SecureStore.Manager
 				{
 					using (FileStream fileStream = new FileStream(openFileDialog.FileName, FileMode.Open))
 					{
-						b64file = new byte[fileStream.Length];
-						fileStream.Read(b64file, 0, b64file.Length);
+						fileBytes = new byte[fileStream.Length];
+						fileStream.Read(fileBytes, 0, fileBytes.Length);
 						fileStream.Close();
 					}
-					b64data = Convert.ToBase64String(b64file);
+					b64data = Convert.ToBase64String(fileBytes);
 					// The file name without its path becomes the name on the card.
 					_card.ImportFile(openFileDialog.SafeFileName, b64data,
 						(data.Type == MyNodeType.PublicFiles) ? false : true, null, Handle.ToInt64(), Texts.ReasonImportFile);
@@ -1528,7 +1525,7 @@ namespace SecureStore.Manager
 		{
 			try
 			{
-				byte[] b64file = Convert.FromBase64String(_card.GetFile(data.Hid, Handle.ToInt64(), Texts.ReasonReadFile));
+				byte[] fileBytes = Convert.FromBase64String(_card.GetFile(data.Hid, Handle.ToInt64(), Texts.ReasonReadFile));
 				if (request == false)
 				{
 					saveFileDialog.Filter = "";
@@ -1544,7 +1541,7 @@ namespace SecureStore.Manager
 				{
 					using (FileStream fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create))
 					{
-						fileStream.Write(b64file, 0, b64file.Length);
+						fileStream.Write(fileBytes, 0, fileBytes.Length);
 						fileStream.Close();
 					}
 				}
@@ -1636,34 +1633,33 @@ namespace SecureStore.Manager
 			try
 			{
 				formPassword = new PasswordForm();
-				X509Certificate2 cer = new X509Certificate2();
 				openFileDialog.Filter = "PKCS#12 (*.pfx;*.p12)|*.pfx;*.p12";
 				openFileDialog.FileName = "";
 				if ((openFileDialog.ShowDialog() == DialogResult.OK) &&
 					(formPassword.ShowDialog(this) == DialogResult.OK))
 				{
 					// Exportable is required, or ExportParameters(true) below fails.
-					cer = new X509Certificate2(openFileDialog.FileName, formPassword.PasswordText,
+					X509Certificate2 cer = new X509Certificate2(openFileDialog.FileName, formPassword.PasswordText,
 						X509KeyStorageFlags.Exportable);
 
 					// The cast assumes an RSA key held by the CryptoAPI provider. Any other key
 					// type throws and is reported by the catch.
-					RSACryptoServiceProvider RSA1 = (RSACryptoServiceProvider)cer.PrivateKey;
-					RSAParameters RSAp1 = RSA1.ExportParameters(true);
+					RSACryptoServiceProvider rsa = (RSACryptoServiceProvider)cer.PrivateKey;
+					RSAParameters rsaParameters = rsa.ExportParameters(true);
 
-					string p = Convert.ToBase64String(RSAp1.P);
-					string q = Convert.ToBase64String(RSAp1.Q);
-					string iq = Convert.ToBase64String(RSAp1.InverseQ);
-					string dp = Convert.ToBase64String(RSAp1.DP);
-                    string dq = Convert.ToBase64String(RSAp1.DQ);
-					string e = Convert.ToBase64String(RSAp1.Exponent);
-					string n = Convert.ToBase64String(RSAp1.Modulus);
-					string d = Convert.ToBase64String(RSAp1.D);
+					string p = Convert.ToBase64String(rsaParameters.P);
+					string q = Convert.ToBase64String(rsaParameters.Q);
+					string iq = Convert.ToBase64String(rsaParameters.InverseQ);
+					string dp = Convert.ToBase64String(rsaParameters.DP);
+                    string dq = Convert.ToBase64String(rsaParameters.DQ);
+					string e = Convert.ToBase64String(rsaParameters.Exponent);
+					string n = Convert.ToBase64String(rsaParameters.Modulus);
+					string d = Convert.ToBase64String(rsaParameters.D);
 
 					// The certificate bytes are encoded here but not passed to ImportKeyPair
 					// below.
 					string b64cert = Convert.ToBase64String(cer.RawData);
-					int keyLen = RSA1.KeySize;
+					int keyLen = rsa.KeySize;
 					cer.Reset();
 
 					string container = string.Empty;
@@ -1731,8 +1727,8 @@ namespace SecureStore.Manager
 					// present at the last load.
 					XmlNodeList containerNames = _cardXml.SelectNodes("//container/label");
 					bool existed = false;
-					foreach (var containerName in containerNames)
-						if (((XmlNode)containerName).InnerText == formContainer.ContainerText)
+					foreach (XmlNode containerName in containerNames)
+						if (containerName.InnerText == formContainer.ContainerText)
 							existed = true;
 					if (existed)
 					{
@@ -1813,15 +1809,15 @@ namespace SecureStore.Manager
 
 		private void ShowCertDelWizard()
 		{
-			CertDelWizardSelect formApp = null;
+			CertDelWizardSelect formWizard = null;
 			try
 			{
-				formApp = new CertDelWizardSelect(_reader, this);
-				formApp.ShowDialog(this);
+				formWizard = new CertDelWizardSelect(_reader, this);
+				formWizard.ShowDialog(this);
 			}
 			finally
 			{
-				if (formApp != null) formApp.Dispose();
+				if (formWizard != null) formWizard.Dispose();
 			}
 		}
 
