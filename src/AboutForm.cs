@@ -18,13 +18,10 @@ namespace SecureStore.Manager {
         /// Texts are set here, replacing the "???" placeholders from InitializeComponent.
         /// </summary>
         private void AboutForm_Load(object sender, EventArgs e) {
-            ApplicationForm parent = (ApplicationForm) this.Owner;
-            Version version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
-
             this.Text = Texts.AboutTitle;
             // String concatenation treats a null Version as empty, so the label then shows only
             // the product name.
-            this.labelProduct.Text = "Northwind SecureStore " + ((SecureStoreMgr.IConfig) Program.Config).Version ?? "";
+            this.labelProduct.Text = "Northwind SecureStore " + Program.Config.Version ?? "";
             this.labelCopyright.Text = "Copyright (C) 2011-2017 Example Trust Services Ltd.";
             this.buttonOK.Text = Texts.Ok;
         }
@@ -43,24 +40,24 @@ namespace SecureStore.Manager {
             this.buttonOK = new Button();
             base.SuspendLayout();
             this.labelProduct.AutoSize = true;
-            this.labelProduct.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0xee);
-            this.labelProduct.Location = new Point(0x23, 0x1f);
+            this.labelProduct.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 238);
+            this.labelProduct.Location = new Point(35, 31);
             this.labelProduct.Name = "labelProduct";
-            this.labelProduct.Size = new Size(0x1c, 13);
+            this.labelProduct.Size = new Size(28, 13);
             this.labelProduct.TabIndex = 0;
             this.labelProduct.Text = "???";
             this.labelCopyright.AutoSize = true;
-            this.labelCopyright.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 0xee);
-            this.labelCopyright.Location = new Point(0x23, 0x3a);
+            this.labelCopyright.Font = new Font("Microsoft Sans Serif", 8.25f, FontStyle.Bold, GraphicsUnit.Point, 238);
+            this.labelCopyright.Location = new Point(35, 58);
             this.labelCopyright.Name = "labelCopyright";
-            this.labelCopyright.Size = new Size(0x1c, 13);
+            this.labelCopyright.Size = new Size(28, 13);
             this.labelCopyright.TabIndex = 1;
             this.labelCopyright.Text = "???";
             this.buttonOK.BackColor = SystemColors.Control;
             this.buttonOK.FlatStyle = FlatStyle.Flat;
-            this.buttonOK.Location = new Point(0x1a0, 0x1a);
+            this.buttonOK.Location = new Point(416, 26);
             this.buttonOK.Name = "buttonOK";
-            this.buttonOK.Size = new Size(0x4b, 0x17);
+            this.buttonOK.Size = new Size(75, 23);
             this.buttonOK.TabIndex = 2;
             this.buttonOK.Text = "???";
             this.buttonOK.UseVisualStyleBackColor = false;
@@ -68,7 +65,7 @@ namespace SecureStore.Manager {
             base.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = SystemColors.Window;
             base.CancelButton = this.buttonOK;
-            base.ClientSize = new Size(0x20f, 0x69);
+            base.ClientSize = new Size(527, 105);
             base.Controls.Add(this.buttonOK);
             base.Controls.Add(this.labelCopyright);
             base.Controls.Add(this.labelProduct);

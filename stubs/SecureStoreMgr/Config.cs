@@ -10,12 +10,7 @@ namespace SecureStoreMgr
 {
 	public enum CustomerCode { NONE, PELVARIO, BRALELIA }
 
-	public interface IConfig
-	{
-		string Version { get; }
-	}
-
-	public class Config : IConfig
+	public class Config
 	{
 		public string IniFile
 		{
