@@ -126,10 +126,7 @@ namespace SecureStore.Manager
             XmlNodeList containers = cardMetaData.SelectNodes(xpath);
             List<ObjContainer> result = new List<ObjContainer>();
             foreach (XmlNode c in containers)
-            {
-                ObjContainer oc = new ObjContainer(c, card);
-                result.Add(oc);
-            }
+                result.Add(new ObjContainer(c, card));
             return result;
         }
 

@@ -121,7 +121,7 @@ namespace SecureStore.Manager
             vkeyRandomVirtual.Text = Texts.KeyboardRandomVirtual;
             // The size applies only to on-screen keyboards (types 1 and 2). With no stored type
             // (-1), the size group starts disabled.
-            keyboardSizeGroup.Enabled = (_keyboardType > 0) ? true : false;
+            keyboardSizeGroup.Enabled = (_keyboardType > 0);
             keyboardSizeGroup.Text = Texts.KeyboardSize;
             vkeySmall.Text = Texts.KeyboardSmall;
             vkeyMedium.Text = Texts.KeyboardMedium;
@@ -153,7 +153,7 @@ namespace SecureStore.Manager
         // display settings
         private void vkeyType_CheckedChanged(object sender, System.EventArgs e)
         {
-            keyboardSizeGroup.Enabled = (vkeyHardware.Checked) ? false : true;
+            keyboardSizeGroup.Enabled = !vkeyHardware.Checked;
         }
 
         private void presetRememberPin_CheckedChanged(object sender, EventArgs e)
